@@ -16,7 +16,6 @@ using CYVETO.Framework.WindowsUI.WizardForms;
 using CYVETO.Diagnostics.Client.HistoryReport;
 using Microsoft.Win32;
 using System.Xml.Schema;
-using CYVETO.Framework.WindowsUI.Utilities.GetSet;
 using CYVETO.Diagnostics;
 
 namespace CYVETO.Diagnostics.Client

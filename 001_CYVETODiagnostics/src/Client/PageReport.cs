@@ -25,7 +25,6 @@ using CYVETO.Framework.WindowsUI;
 using CYVETO.Framework.WindowsUI.Controls;
 using CYVETO.Framework.WindowsUI.Threading;
 using CYVETO.Framework.WindowsUI.WizardForms;
-using CYVETO.Framework.Registration;
 using FuelAdvance.Components.Windows.Wizards;
 using CYVETO.Framework.Utilities;
 using Common;

@@ -18,8 +18,6 @@ using System.Web.Services.Protocols;
 using System.Net.Mail;
 using System.Reflection;
 using System.Xml.Serialization;
-using AppBackground;
-using CYVETO.Framework.ExceptionManagement;
 using System.Net.Mime;
 using System.Text.RegularExpressions;
 
@@ -414,10 +412,10 @@ namespace CYVETO.Diagnostics.Client
         // address.
         if (!ValidateInput())
         {
-          Startup.pageSettings.SaveEmailAddress();
           // Reads the text box of the Startup page instance, not necessarily this one, and stores
-          // it in the shared Context for the message.
+          // it in the shared Context for the message and for the saved settings.
           Context.emailFrom = Startup.pageSubmitPage.sendCYVETOFrom.Text;
+          Startup.pageSettings.SaveEmailAddress();
 
           // display the wait page
           WizardForm.WizardHost.ActivePage = new pageSubmitPageAction();

@@ -159,7 +159,6 @@ namespace CYVETO.Diagnostics.Client
 			this.dataVersionLinkLabel.TabIndex = 2;
 			this.dataVersionLinkLabel.TabStop = true;
 			this.dataVersionLinkLabel.Text = "Data Version Unknown";
-			this.dataVersionLinkLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			this.dataVersionLinkLabel.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.dataVersionLinkLabel_LinkClicked);
 			// 
 			// dataVersionPictureBox
