@@ -202,6 +202,7 @@ namespace BraroVanLib
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 			this.Text = "Vote";
 			this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.VoteForm_FormClosing);
+			this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.VoteForm_FormClosed);
 			this.ResumeLayout(false);
 
 		}
@@ -280,6 +281,17 @@ namespace BraroVanLib
 			{
 				return this.version;
 			}
+		}
+
+		/// <summary>
+		/// Mono keeps every message box shown over this dialog among its owned forms, and
+		/// finalizing the dialog later would lay out its controls on the finalizer thread, which
+		/// fails once the fonts are gone at exit. The boxes are let go when the dialog closes.
+		/// </summary>
+		private void VoteForm_FormClosed(object sender, System.Windows.Forms.FormClosedEventArgs e)
+		{
+			foreach (Form owned in this.OwnedForms)
+				this.RemoveOwnedForm(owned);
 		}
 	}
 }
