@@ -100,7 +100,7 @@ namespace CYVETO.Diagnostics.Tests
 		{
 			foreach (Form form in Application.OpenForms)
 			{
-				if (!form.Modal || !form.Visible)
+				if (form.IsDisposed || !form.Modal || !form.Visible)
 					continue;
 				if (form.GetType().Name == "MessageBoxForm")
 					Messages.Add(form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form) as string);

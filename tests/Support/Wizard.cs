@@ -6,6 +6,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using CYVETO.Diagnostics.Client;
 
@@ -14,6 +15,19 @@ namespace CYVETO.Diagnostics.Tests
 	public static class Wizard
 	{
 		private static CYVETO.ServiceStandIn.ServiceStandIn server;
+
+		/// <summary>
+		/// Under Mono the first SOAP call installs System.Web's configuration system, which in a
+		/// test AppDomain reads none of its appSettings: have it installed now, then put the
+		/// AppDomain's own back.
+		/// </summary>
+		static Wizard()
+		{
+			FieldInfo system = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static);
+			object own = system.GetValue(null);
+			System.Web.Configuration.WebConfigurationManager.GetSection("system.web/webServices");
+			system.SetValue(null, own);
+		}
 
 		public static string DataFolder
 		{
@@ -74,7 +88,7 @@ namespace CYVETO.Diagnostics.Tests
 			Ui.Run(() =>
 			{
 				Exception failure = null;
-				Timer start = new Timer();
+				System.Windows.Forms.Timer start = new System.Windows.Forms.Timer();
 				start.Interval = 100;
 				start.Tick += (sender, e) =>
 				{
@@ -88,6 +102,9 @@ namespace CYVETO.Diagnostics.Tests
 					}
 				};
 				start.Start();
+				// Run names its thread, which Mono allows once a thread: clear the mark it left.
+				object inner = typeof(Thread).GetField("internal_thread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Thread.CurrentThread);
+				inner.GetType().GetField("flags", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(inner, IntPtr.Zero);
 				typeof(Startup).GetMethod("Run", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
 				if (failure != null)
 					throw new Exception(failure.Message, failure);
