@@ -22,6 +22,15 @@ namespace CYVETO.Framework.WindowsUI.WizardForms
 		private WizardForm wizardForm;
 		private bool resizable;
 
+		/// <summary>
+		/// The designed size of a content page; the host docks the page, so its anchored
+		/// controls follow the space the window gives it.
+		/// </summary>
+		public ContentWizardPage()
+		{
+			this.Size = new Size(632, 448);
+		}
+
 		[Browsable(false)]
 		public WizardForm WizardForm
 		{
