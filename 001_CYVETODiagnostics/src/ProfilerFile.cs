@@ -78,10 +78,10 @@ namespace CYVETO.Diagnostics {
 
 			/// Determine name of file from the path
 			m_fileName = value.ToUpper();
-			// Keeps only the text after the last backslash, so "C:\Dir\App.exe" gives FileName
-			// "APP.EXE"; a path with no backslash stays whole and is only upper-cased.
-			while ( m_fileName.IndexOf('\\') != -1 )
-				m_fileName = m_fileName.Substring( m_fileName.IndexOf('\\')+1 );
+			// Keeps only the text after the last directory separator, so "C:\Dir\App.exe" gives
+			// FileName "APP.EXE"; a path with no separator stays whole and is only upper-cased.
+			while ( m_fileName.IndexOf(Path.DirectorySeparatorChar) != -1 )
+				m_fileName = m_fileName.Substring( m_fileName.IndexOf(Path.DirectorySeparatorChar)+1 );
 		}
 	}
 	
