@@ -952,20 +952,32 @@ namespace CYVETO.Diagnostics.Client
 		public delegate void StartSend();
 
 		/// <summary>
-		/// Sends the mail first and then writes the web-service log. If the mail throws, the log
-		/// call is never reached.
+		/// Sends the mail first and then writes the web-service log. A mail the host does not take
+		/// is left unsent and the log is still written, and an unreachable service leaves the file
+		/// unlogged: an exception leaving this thread would end the program.
 		/// </summary>
 		private void SendUnrecognized()
 		{
 			try
 			{
 				PublicFunction pf = new PublicFunction();
-				pf.SendMailWithCC(this.mailSubject, this.mailBody, this.mailFrom, this.mailTo, this.mailCC, this.mailBCC, false, null, "mail.vendor.example");
+				try
+				{
+					pf.SendMailWithCC(this.mailSubject, this.mailBody, this.mailFrom, this.mailTo, this.mailCC, this.mailBCC, false, null, "mail.vendor.example");
+				}
+				catch(System.Net.Mail.SmtpException ex)
+				{
+					Console.WriteLine(ex.Message);
+				}
 
 				// Log unrecognized file
 				DiagnosticsWebService ws = new DiagnosticsWebService();
 				ws.AddUnrecognizedVersionLog(urecLogFilePath, urecLogComments, urecLogFileVersion, urecLogProductVersion, urecLogProductName, urecLogFileDefinitionName, urecLogInternalName, urecLogVersionXmlAdd, urecLogSendUserName, urecLogSendComputerName, urecLogSendDate );
 
+			}
+			catch(System.Net.WebException ex)
+			{
+				Console.WriteLine(ex.Message);
 			}
 			catch(System.Web.Services.Protocols.SoapException se)
 			{
