@@ -45,9 +45,10 @@ namespace CYVETO.Diagnostics.Tests
 					Wizard.Next(wizard);
 					Assert.Same(page, wizard.WizardHost.ActivePage);
 				}
-				Startup.pageSettings.useCustomSettings.Checked = true;
 				Startup.pageSettings.locations.Items.Clear();
 				Startup.pageSettings.locations.Items.Add(folder, true);
+				Startup.pageSettings.useDefaultSettings.Checked = true;
+				Startup.pageSettings.useCustomSettings.Checked = true;
 				Wizard.Next(wizard);
 				Assert.Same(Startup.pageScanReady, wizard.WizardHost.ActivePage);
 				Wizard.Next(wizard);

@@ -27,6 +27,13 @@ namespace CYVETO.Diagnostics.Tests
 			object own = system.GetValue(null);
 			System.Web.Configuration.WebConfigurationManager.GetSection("system.web/webServices");
 			system.SetValue(null, own);
+
+			// Mono's settings provider finds no application settings in a test AppDomain, so the
+			// program's built-in defaults (port 8765) would win: take the values of app.config.
+			System.Configuration.ClientSettingsSection config = (System.Configuration.ClientSettingsSection)System.Configuration.ConfigurationManager.GetSection("applicationSettings/CYVETO.Diagnostics.Client.Properties.Settings");
+			CYVETO.Diagnostics.Client.Properties.Settings settings = CYVETO.Diagnostics.Client.Properties.Settings.Default;
+			foreach (System.Configuration.SettingElement setting in config.Settings)
+				settings[setting.Name] = Convert.ChangeType(setting.Value.ValueXml.InnerText, settings.Properties[setting.Name].PropertyType);
 		}
 
 		public static string DataFolder
@@ -52,6 +59,9 @@ namespace CYVETO.Diagnostics.Tests
 			{
 				Startup.CYVETOContactID = -1;
 				Startup.CYVETOContactName = "";
+				// A welcome page not yet shown, so that its start check (data files, Settings.xml)
+				// runs again when the wizard opens.
+				Startup.pageWelcome = new PageWelcome();
 			});
 		}
 
@@ -78,6 +88,8 @@ namespace CYVETO.Diagnostics.Tests
 			server = null;
 		}
 
+		private static bool threadExceptionHandled;
+
 		/// <summary>
 		/// Runs Startup.Run (the program's start after Main's single-instance check) and, once
 		/// the window is up, the body. A window the body leaves open is closed afterwards; the
@@ -87,6 +99,14 @@ namespace CYVETO.Diagnostics.Tests
 		{
 			Ui.Run(() =>
 			{
+				// As Main does before Run: an error in the message loop is published and the wizard
+				// goes on (with no handler, Mono exits the loop and disposes the shown page).
+				if (!threadExceptionHandled)
+				{
+					Application.ThreadException += (ThreadExceptionEventHandler)Delegate.CreateDelegate(typeof(ThreadExceptionEventHandler),
+						typeof(Startup).GetMethod("Application_ThreadException", BindingFlags.NonPublic | BindingFlags.Static));
+					threadExceptionHandled = true;
+				}
 				Exception failure = null;
 				System.Windows.Forms.Timer start = new System.Windows.Forms.Timer();
 				start.Interval = 100;
