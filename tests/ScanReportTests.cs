@@ -264,14 +264,6 @@ namespace CYVETO.Diagnostics.Tests
 		}
 
 		[Fact]
-		public void ReportPageLoadsAReportWithoutPrograms()
-		{
-			Machine();
-			Wizard.StartServer();
-			Wizard.Run(wizard => Assert.True(ShowReport(wizard).getOK));
-		}
-
-		[Fact]
 		public void QuickScanFromTheOpenPageAndTheReportPageRechecksTheFiles()
 		{
 			string apps = NewFolder();

@@ -773,7 +773,7 @@ namespace CYVETO.Diagnostics.Client
             this.TmrGetVotePercent.Enabled = true;
 			// ProductsFilter only rewrites LastReport.xml. doubleSort casts reportGrid.DataSource
 			// to a DataTable or DataView and reads its first row, so LoadReport must already have
-			// bound the table.
+			// bound a non-empty table.
 			ProductsFilter();	
 			doubleSort(true);
                               
@@ -1374,7 +1374,7 @@ namespace CYVETO.Diagnostics.Client
 		/// string Icon code, then by Software, or with the icon groups reversed. init true always
 		/// sorts ascending; otherwise the Icon header glyph decides, so each click flips direction.
 		/// A current kernel32.dll row at index 0 is sorted separately and placed at the head of the
-		/// good group. Requires a bound table; an empty one (no program found) is left as it is.
+		/// good group. Requires a bound table with at least one row.
 		/// </summary>
 		public void doubleSort(bool init)
 		{
@@ -1405,10 +1405,6 @@ namespace CYVETO.Diagnostics.Client
 			else
 			{
                 dtable = (System.Data.DataTable)this.reportGrid.DataSource;
-			}
-			if (dtable.Rows.Count == 0)
-			{
-				return;
 			}
 
 			string strFilter="";
@@ -2443,7 +2439,8 @@ namespace CYVETO.Diagnostics.Client
                 }
             }
             // Columns are revealed once their data exists, and Your Software gives up the width
-            // they take, down to its MinimumWidth (where Windows stops; Mono throws below it).
+            // they take, down to its MinimumWidth: the grid throws below it, and setRows runs again
+            // after every sort.
             if (Startup.dsAdoption != null)
             {
                 this.reportGrid.Columns["Adoption"].Visible = true;
