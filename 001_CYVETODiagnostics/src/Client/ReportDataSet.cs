@@ -130,6 +130,8 @@ namespace CYVETO.Diagnostics.Client
 				this.columnLatest_Version = AddColumn("Latest Version", typeof(string));
 				this.columnVotePercent = AddColumn("VotePercent", typeof(double));
 				this.columnVote = AddColumn("Vote", typeof(string));
+				// Each new row offers the Vote link; setRows clears it (DBNull) on unrecognised rows.
+				this.columnVote.DefaultValue = "Vote";
 				this.columnUpdate_URL = AddColumn("Update URL", typeof(string));
 				this.columnNext = AddColumn("Next", typeof(string));
 				this.columnLocation = AddColumn("Location", typeof(string));
