@@ -763,10 +763,6 @@ namespace CYVETO.Diagnostics.Client
 			// Held false while the grid is rebuilt and sorted below, so reportGrid_Sorted does not
 			// run the problem filter during setup.
 			this.isFormLoaded = false;
-			// Runs the usage report upload on its own thread; the page neither waits for it nor
-			// sees its outcome.
-			new System.Threading.Thread(
-                new System.Threading.ThreadStart(CYVETO.Diagnostics.Client.Startup.UploadUsageReport)).Start();
             scMessage.StatusIconSize = CYVETO.Framework.WindowsUI.StatusControl.StatusIconSizes.Large_32_40_64;
             this.scMessage.StatusIconAlign = CYVETO.Framework.WindowsUI.VerticalAlignment.Center;
             // Starts polling for the adoption and vote data that setRows needs.
@@ -775,6 +771,10 @@ namespace CYVETO.Diagnostics.Client
 			// to a DataTable or DataView and reads its first row, so LoadReport must already have
 			// bound a non-empty table.
 			ProductsFilter();	
+			// Runs the usage report upload on its own thread; the page neither waits for it nor
+			// sees its outcome. It starts once ProductsFilter has saved LastReport.xml, which it reads.
+			new System.Threading.Thread(
+                new System.Threading.ThreadStart(CYVETO.Diagnostics.Client.Startup.UploadUsageReport)).Start();
 			doubleSort(true);
                               
 			// Pins the adoption, happy and vote columns after Latest Version in display order.
