@@ -303,6 +303,13 @@ namespace CYVETO.Diagnostics.Client
 		/// </summary>
 		private static void updater_StatusUpdate(UpdateStatus status, string message)
 		{
+			// The images and the submit page's options below are controls too, so the whole
+			// status is handled on the label's thread.
+			if (pageWelcome.dataVersionLinkLabel.InvokeRequired)
+			{
+				pageWelcome.dataVersionLinkLabel.Invoke(new Updater.StatusUpdateDelegate(updater_StatusUpdate), new object[] { status, message });
+				return;
+			}
 			SetLinkLabelText("Data Version " + message);
 			switch (status)
 			{
