@@ -21,7 +21,7 @@ namespace Microsoft.ApplicationBlocks.ExceptionManagement
 		/// <summary>
 		/// The file the exceptions are appended to.
 		/// </summary>
-		public static string LogFilePath
+		private static string LogFilePath
 		{
 			get
 			{
