@@ -27,6 +27,13 @@ namespace CYVETO.Diagnostics.Tests
 			object own = system.GetValue(null);
 			System.Web.Configuration.WebConfigurationManager.GetSection("system.web/webServices");
 			system.SetValue(null, own);
+
+			// Mono's settings provider finds no application settings in a test AppDomain, so the
+			// program's built-in defaults (port 8765) would win: take the values of app.config.
+			System.Configuration.ClientSettingsSection config = (System.Configuration.ClientSettingsSection)System.Configuration.ConfigurationManager.GetSection("applicationSettings/CYVETO.Diagnostics.Client.Properties.Settings");
+			CYVETO.Diagnostics.Client.Properties.Settings settings = CYVETO.Diagnostics.Client.Properties.Settings.Default;
+			foreach (System.Configuration.SettingElement setting in config.Settings)
+				settings[setting.Name] = Convert.ChangeType(setting.Value.ValueXml.InnerText, settings.Properties[setting.Name].PropertyType);
 		}
 
 		public static string DataFolder
@@ -106,6 +113,8 @@ namespace CYVETO.Diagnostics.Tests
 				object inner = typeof(Thread).GetField("internal_thread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Thread.CurrentThread);
 				inner.GetType().GetField("flags", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(inner, IntPtr.Zero);
 				typeof(Startup).GetMethod("Run", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+				// A loop that ended before the body ran must not run it in the next test's loop.
+				start.Stop();
 				if (failure != null)
 					throw new Exception(failure.Message, failure);
 			});
