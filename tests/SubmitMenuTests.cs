@@ -1,0 +1,335 @@
+/*
+ * Submit by e-mail, the finish page, the menus and error publishing (issue 6). The mail host is
+ * the vendor's and is not reachable from the tests, so the delivery itself is not checked: the
+ * tests check what the page does before it hands the message to the SMTP client.
+ */
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml;
+using CYVETO.Diagnostics.Client;
+using EdwardForgacs.Components.WindowsUI;
+using FuelAdvance.Components.Windows.Wizards;
+using Xunit;
+
+namespace CYVETO.Diagnostics.Tests
+{
+	public class SubmitMenuTests : IDisposable
+	{
+		private const string Hint = "Please enter a valid email address before submitting your report.";
+		private readonly ThreadExceptionEventHandler onThread = (ThreadExceptionEventHandler)Delegate.CreateDelegate(typeof(ThreadExceptionEventHandler),
+			typeof(Startup).GetMethod("Application_ThreadException", BindingFlags.NonPublic | BindingFlags.Static));
+
+		/// <summary>
+		/// Hooks Startup's handler as Main does. Without one, Mono ends the message loop on a fault
+		/// in a window message (its LinkLabel on the welcome page throws now and then).
+		/// </summary>
+		public SubmitMenuTests()
+		{
+			Application.ThreadException += onThread;
+		}
+
+		/// <summary>
+		/// Leaves a welcome page never shown for the next test, as at a program start.
+		/// </summary>
+		public void Dispose()
+		{
+			Application.ThreadException -= onThread;
+			Ui.Run(() => Startup.pageWelcome = new PageWelcome());
+		}
+
+		[Fact]
+		public void SendingChecksTheAddressSavesItAndShowsTheSendingPageThenFinish()
+		{
+			Start();
+			Wizard.Run(wizard =>
+			{
+				Context.activeReport = "<Environment />";
+				ShowSubmit(wizard, true, "abc");
+				List<WizardPage> shown = Record(wizard);
+				using (Answer answer = new Answer(DialogResult.OK))
+				{
+					Wizard.Next(wizard);
+					Assert.Empty(answer.Messages);
+				}
+				Assert.Empty(shown);
+				Assert.Equal(Hint, Ui.Field<ErrorProvider>(Startup.pageSubmitPage, "mErrorProvider").GetError(Startup.pageSubmitPage.sendCYVETOFrom));
+				// The balloon of the EditBalloonToolTip: Mono's window of its ToolTip.
+				Control balloon = Ui.Field<Control>(Ui.Field<ToolTip>(Ui.Field<EditBalloonToolTip>(Startup.pageSubmitPage, "ctlEditBalloonToolTip"), "balloon"), "tooltip_window");
+				Assert.True(balloon.Visible);
+				Assert.Equal(Hint, balloon.Text);
+				Assert.Equal("", SavedFrom());
+
+				Startup.pageSubmitPage.sendCYVETOFrom.Text = "tester@example.com";
+				using (Answer answer = new Answer(DialogResult.OK))
+				{
+					Wizard.Next(wizard);
+					Assert.Empty(answer.Messages);
+				}
+				Assert.Equal(2, shown.Count);
+				Assert.IsType<pageSubmitPageAction>(shown[0]);
+				Assert.Same(Startup.pageFinishPage, shown[1]);
+				Assert.Equal("tester@example.com", SavedFrom());
+				Assert.Equal("tester@example.com", Context.emailFrom);
+				// A later Next on the page goes to Finish without sending again.
+				Assert.True(Startup.pageSubmitPage.sendNone.Checked);
+			});
+		}
+
+		[Fact]
+		public void DoNotSendGoesStraightToFinish()
+		{
+			Start();
+			Wizard.Run(wizard =>
+			{
+				ShowSubmit(wizard, false, "tester@example.com");
+				List<WizardPage> shown = Record(wizard);
+				using (new Answer(DialogResult.OK))
+					Wizard.Next(wizard);
+				Assert.Equal(new WizardPage[] { Startup.pageFinishPage }, shown);
+				Assert.Equal("", SavedFrom());
+			});
+		}
+
+		/// <summary>
+		/// The rule of the page: word characters, dots and hyphens, an @, then dotted labels or
+		/// a bracketed numeric prefix, ending in 2-4 letters or 1-3 digits.
+		/// </summary>
+		[Fact]
+		public void OnlyWellFormedAddressesAreSent()
+		{
+			string[] valid = { "a.b-c_d@example.com", "user@mail.example.co", "user@[192.168.0.1]", "user@10.0.0.1" };
+			string[] invalid = { "", "abc", "user@example", "user@example.c", "user@example.museum", "us er@example.com", "user@@example.com", "user@exa mple.com" };
+			Start();
+			Wizard.Run(wizard =>
+			{
+				using (Answer answer = new Answer(DialogResult.OK))
+				{
+					foreach (string address in invalid)
+					{
+						ShowSubmit(wizard, true, address);
+						Wizard.Next(wizard);
+						Assert.True(Startup.pageSubmitPage == wizard.WizardHost.ActivePage, "accepted: " + address);
+					}
+					foreach (string address in valid)
+					{
+						ShowSubmit(wizard, true, address);
+						Wizard.Next(wizard);
+						Assert.True(Startup.pageFinishPage == wizard.WizardHost.ActivePage, "refused: " + address);
+						Assert.Equal(address, SavedFrom());
+					}
+					Assert.Empty(answer.Messages);
+				}
+			});
+		}
+
+		[Fact]
+		public void TheSignedInContactsLoginAddressIsPrefilled()
+		{
+			Start();
+			Wizard.Run(wizard =>
+			{
+				// A new page, as at a program start: its Load reads the contact when first shown.
+				Startup.pageSubmitPage = new PageSubmit();
+				ShowSubmit(wizard, true, null);
+				Ui.Pump(200);
+				Assert.Equal("", Startup.pageSubmitPage.sendCYVETOFrom.Text);
+
+				using (new Answer(SignIn))
+					ClickMenu(wizard, "&File", "&Login");
+				Startup.pageSubmitPage = new PageSubmit();
+				ShowSubmit(wizard, true, null);
+				Assert.True(Ui.PumpUntil(() => Startup.pageSubmitPage.sendCYVETOFrom.Text == "member@example.com"));
+			});
+		}
+
+		[Fact]
+		public void FinishGoesBackToSubmitOrEndsTheProgram()
+		{
+			Start();
+			// The page keeps the label it replaced: a new one, as at a program start.
+			Ui.Run(() => Startup.pageFinishPage = new PageFinish());
+			Wizard.Run(wizard =>
+			{
+				Button next = Ui.WizardButton(wizard, "nextButton");
+				ShowSubmit(wizard, false, null);
+				Wizard.Next(wizard);
+				Assert.Equal("&Finish", next.Text);
+				Wizard.Back(wizard);
+				Assert.Same(Startup.pageSubmitPage, wizard.WizardHost.ActivePage);
+				Assert.Equal("&Next >", next.Text);
+				Wizard.Next(wizard);
+				// Not Wizard.Next: its DoEvents would take the quit message of Application.Exit.
+				next.PerformClick();
+				Assert.True(wizard.IsDisposed);
+			});
+			// Application.Exit disposed the shown page.
+			Ui.Run(() => Startup.pageFinishPage = new PageFinish());
+		}
+
+		[Fact]
+		public void MenusShowAboutAndOptionsAndCloseAsksFirst()
+		{
+			Start();
+			Wizard.Run(wizard =>
+			{
+				List<string> about = new List<string>();
+				using (new Answer(form => { About box = form as About; if (box != null) { about.Add(box.lblProductName.Text); about.Add(box.lblVersion.Text); } form.DialogResult = DialogResult.OK; }))
+					ClickMenu(wizard, "&Help", "&About CYVETO Diagnostics");
+				Assert.Equal(new[] { "CYVETO Diagnostics", "Version 2.0.0.0" }, about);
+
+				List<Form> options = new List<Form>();
+				using (new Answer(form => { options.Add(form); form.DialogResult = DialogResult.Cancel; }))
+					ClickMenu(wizard, "&Tools", "&Options...");
+				Assert.IsType<OptionsForm>(Assert.Single(options));
+
+				using (Answer no = new Answer(DialogResult.No))
+				{
+					ClickMenu(wizard, "&File", "&Close");
+					Assert.Equal(new[] { "Are you sure you want to exit CYVETO Diagnostics?" }, no.Messages);
+				}
+				Assert.False(wizard.IsDisposed);
+				// Exit disposes the shown page: show one that is made anew below.
+				wizard.WizardHost.ActivePage = Startup.pageFinishPage;
+				using (new Answer(DialogResult.Yes))
+					ClickMenu(wizard, "&File", "&Close");
+				Assert.True(wizard.IsDisposed);
+			});
+			Ui.Run(() => Startup.pageFinishPage = new PageFinish());
+		}
+
+		/// <summary>
+		/// The handlers Main hooks: a fault in a window message and one on another thread are
+		/// published to Exceptions.log and stderr, and the wizard goes on; socket errors are not
+		/// published.
+		/// </summary>
+		[Fact]
+		public void ErrorsReachingTheHandlersArePublishedAndTheWizardGoesOn()
+		{
+			Start();
+			UnhandledExceptionEventHandler onDomain = (UnhandledExceptionEventHandler)Delegate.CreateDelegate(typeof(UnhandledExceptionEventHandler),
+				typeof(Startup).GetMethod("CurrentDomain_UnhandledException", BindingFlags.NonPublic | BindingFlags.Static));
+			StringWriter stderr = new StringWriter();
+			TextWriter oldError = Console.Error;
+			Console.SetError(stderr);
+			try
+			{
+				Wizard.Run(wizard =>
+				{
+					PaintFault(wizard, new InvalidOperationException("paint fault"));
+					PaintFault(wizard, new SocketException());
+					Ui.Pump(200);
+					Assert.True(wizard.Visible);
+					Assert.Same(Startup.pageWelcome, wizard.WizardHost.ActivePage);
+
+					Thread worker = new Thread(() =>
+					{
+						onDomain(AppDomain.CurrentDomain, new UnhandledExceptionEventArgs(new ApplicationException("worker fault"), true));
+						onDomain(AppDomain.CurrentDomain, new UnhandledExceptionEventArgs(new SocketException(), true));
+					});
+					worker.Start();
+					worker.Join();
+					// The handler's ExitThread posts a quit message (under Mono to this thread's
+					// loop, where the runtime would end the process anyway): take it here.
+					Ui.Pump(200);
+				});
+			}
+			finally
+			{
+				Console.SetError(oldError);
+			}
+			string log = File.ReadAllText(Path.Combine(Wizard.DataFolder, "Exceptions.log"));
+			Assert.Contains("Thread exception", log);
+			Assert.Contains("Message: paint fault", log);
+			Assert.Contains("Unhandled exception (terminating)", log);
+			Assert.Contains("Message: worker fault", log);
+			Assert.DoesNotContain("SocketException", log);
+			Assert.Contains("Message: paint fault", stderr.ToString());
+			Assert.Contains("Message: worker fault", stderr.ToString());
+		}
+
+		/// <summary>
+		/// Paints a control whose painting throws: the window message carries the exception to
+		/// Application.ThreadException.
+		/// </summary>
+		private static void PaintFault(Form wizard, Exception fault)
+		{
+			Panel faulty = new Panel();
+			faulty.Size = new System.Drawing.Size(10, 10);
+			faulty.Paint += (sender, e) => { throw fault; };
+			wizard.Controls.Add(faulty);
+			faulty.Invalidate();
+			faulty.Update();
+			faulty.Dispose();
+		}
+
+		/// <summary>
+		/// A fresh machine and the server. The welcome page is made anew, as at a program start:
+		/// its first showing writes the data files (Settings.xml too).
+		/// </summary>
+		private static void Start()
+		{
+			Wizard.FreshMachine();
+			Wizard.StartServer();
+			Ui.Run(() => Startup.pageWelcome = new PageWelcome());
+		}
+
+		/// <summary>
+		/// Shows the submit page once the start has written the default Settings.xml.
+		/// </summary>
+		private static void ShowSubmit(IntermediateWizardForm wizard, bool send, string address)
+		{
+			Assert.True(Ui.PumpUntil(() => File.Exists(Path.Combine(Wizard.DataFolder, "Settings.xml"))));
+			wizard.WizardHost.ActivePage = Startup.pageSubmitPage;
+			if (send)
+				Startup.pageSubmitPage.sendCYVETO.Checked = true;
+			else
+				Startup.pageSubmitPage.sendNone.Checked = true;
+			if (address != null)
+				Startup.pageSubmitPage.sendCYVETOFrom.Text = address;
+		}
+
+		private static List<WizardPage> Record(IntermediateWizardForm wizard)
+		{
+			List<WizardPage> shown = new List<WizardPage>();
+			wizard.WizardHost.ActivePageChanged += (sender, e) => shown.Add(wizard.WizardHost.ActivePage);
+			return shown;
+		}
+
+		private static string SavedFrom()
+		{
+			XmlDocument settings = new XmlDocument();
+			settings.Load(Path.Combine(Wizard.DataFolder, "Settings.xml"));
+			return settings.SelectSingleNode("/Settings/Email/From").InnerText;
+		}
+
+		private static void ClickMenu(Form wizard, string menu, string item)
+		{
+			foreach (ToolStripMenuItem top in wizard.MainMenuStrip.Items)
+				if (top.Text == menu)
+					foreach (ToolStripItem entry in top.DropDownItems)
+						if (entry.Text == item)
+						{
+							entry.PerformClick();
+							return;
+						}
+			throw new ArgumentException("no menu item " + menu + " > " + item);
+		}
+
+		private static void SignIn(Form form)
+		{
+			if (!(form is LoginForm))
+			{
+				form.DialogResult = DialogResult.OK;
+				return;
+			}
+			Ui.Field<TextBox>(form, "txtEmail").Text = "member@example.com";
+			Ui.Field<TextBox>(form, "txtPassword").Text = "secret";
+			Ui.Click(form, "btnOK");
+		}
+	}
+}
