@@ -126,6 +126,8 @@ namespace CYVETO.Diagnostics.Tests
 				object inner = typeof(Thread).GetField("internal_thread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Thread.CurrentThread);
 				inner.GetType().GetField("flags", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(inner, IntPtr.Zero);
 				typeof(Startup).GetMethod("Run", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+				// A loop that ended before the body ran must not run it in the next test's loop.
+				start.Stop();
 				if (failure != null)
 					throw new Exception(failure.Message, failure);
 			});
