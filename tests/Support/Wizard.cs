@@ -108,15 +108,20 @@ namespace CYVETO.Diagnostics.Tests
 					threadExceptionHandled = true;
 				}
 				Exception failure = null;
+				bool ran = false;
 				System.Windows.Forms.Timer start = new System.Windows.Forms.Timer();
 				start.Interval = 100;
 				start.Tick += (sender, e) =>
 				{
 					start.Stop();
+					ran = true;
 					try { body(Startup.wizard); }
 					catch (Exception ex) { failure = ex; }
-					if (!Startup.wizard.IsDisposed)
+					if (!Startup.wizard.IsDisposed && Startup.wizard.Visible)
 					{
+						// The welcome page's data check marshals onto this thread: let it end first.
+						// (Not after Application.Exit: pumping then would swallow its quit message.)
+						Ui.PumpUntil(() => !Ui.Field<System.ComponentModel.BackgroundWorker>(Startup.pageWelcome, "bgwUpdate").IsBusy);
 						Startup.wizard.WizardHost.Controls.Clear();
 						Startup.wizard.Close();
 					}
@@ -130,6 +135,8 @@ namespace CYVETO.Diagnostics.Tests
 				start.Stop();
 				if (failure != null)
 					throw new Exception(failure.Message, failure);
+				if (!ran)
+					throw new Exception("The wizard closed before the test ran.");
 			});
 		}
 
