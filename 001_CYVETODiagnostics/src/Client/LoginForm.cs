@@ -177,7 +177,6 @@ namespace CYVETO.Diagnostics.Client
 			this.ShowInTaskbar = false;
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 			this.Text = "CYVETO Login";
-			this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.LoginForm_FormClosed);
 			this.ResumeLayout(false);
 			this.PerformLayout();
 
@@ -246,17 +245,6 @@ namespace CYVETO.Diagnostics.Client
 				Startup.IsLoggedIn = true;
 
 			this.DialogResult = DialogResult.OK;
-		}
-
-		/// <summary>
-		/// Mono keeps every message box shown over this dialog among its owned forms, and
-		/// finalizing the dialog later would lay out its controls on the finalizer thread, which
-		/// fails once the fonts are gone at exit. The boxes are let go when the dialog closes.
-		/// </summary>
-		private void LoginForm_FormClosed(object sender, System.Windows.Forms.FormClosedEventArgs e)
-		{
-			foreach (Form owned in this.OwnedForms)
-				this.RemoveOwnedForm(owned);
 		}
 	}
 }

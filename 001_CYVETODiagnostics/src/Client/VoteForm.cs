@@ -5,13 +5,12 @@
  * takes as "voted". Leaving without voting (the Cancel button, Escape or closing the window) gives
  * DialogResult.Abort instead. A failed call is reported in a message box and the dialog stays
  * open. The vote is recorded under the version as the report page looks vote figures up
- * (Profiler.ReturnVersion, e.g. 6.0.2900.5512 becomes 6.0.2900), so the agree percentage appears
+ * (PageReport.ReturnVersion, e.g. 6.0.2900.5512 becomes 6.0.2900), so the agree percentage appears
  * on the voted row.
  */
 using System;
 using System.ComponentModel;
 using System.Drawing;
-using System.IO;
 using System.Windows.Forms;
 using CYVETO.Framework.WindowsUI;
 using CYVETO.Diagnostics;
@@ -202,7 +201,6 @@ namespace BraroVanLib
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 			this.Text = "Vote";
 			this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.VoteForm_FormClosing);
-			this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.VoteForm_FormClosed);
 			this.ResumeLayout(false);
 
 		}
@@ -265,33 +263,19 @@ namespace BraroVanLib
 		}
 
 		/// <summary>
-		/// The version shortened for the product the way the report page matches vote figures;
+		/// The version shortened by the report page the way it matches vote figures;
 		/// the version as given when the versions data cannot be read.
 		/// </summary>
 		private string VoteVersion()
 		{
 			try
 			{
-				string versionFilePath = Versions.FileName;
-				string productFilePath = Path.Combine(Path.GetDirectoryName(versionFilePath), "CYVETOProductVersions.xml");
-				Profiler profiler = new Profiler(versionFilePath, productFilePath);
-				return profiler.ReturnVersion(this.version, this.productID.ToString());
+				return Startup.pageReportPage.ReturnVersion(this.version, this.productID.ToString());
 			}
 			catch (Exception)
 			{
 				return this.version;
 			}
-		}
-
-		/// <summary>
-		/// Mono keeps every message box shown over this dialog among its owned forms, and
-		/// finalizing the dialog later would lay out its controls on the finalizer thread, which
-		/// fails once the fonts are gone at exit. The boxes are let go when the dialog closes.
-		/// </summary>
-		private void VoteForm_FormClosed(object sender, System.Windows.Forms.FormClosedEventArgs e)
-		{
-			foreach (Form owned in this.OwnedForms)
-				this.RemoveOwnedForm(owned);
 		}
 	}
 }
