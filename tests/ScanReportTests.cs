@@ -271,10 +271,11 @@ namespace CYVETO.Diagnostics.Tests
 			string viewer = Put(apps, "b/CVViewer.exe", "5.1.0.0", "CYVETO Viewer");
 			string older = Put(apps, "c/CVViewer.exe", "5.0.0.0", "CYVETO Viewer");
 			string framework = Put(apps, "d/Cyveto.Framework.dll", "2.0.0.0", "CYVETO Framework");
+			string odd = Put(apps, "e/Odd.exe", "3.0.0.0", "Odd App");
 			Machine(apps);
 			File.WriteAllText(LastReport, Report(Program(diagnostics, "CYVETO Diagnostics 1.0", "20", "1.0.0.0", "No", "0"),
 				Program(viewer, "CYVETO Viewer 5.1", "31", "5.1.0.0", "Yes", "1"), Program(older, "CYVETO Viewer 5.0", "31", "5.0.0.0", "No", "2"),
-				Program(framework, "CYVETO Framework 2.0", "21", "2.0.0.0", "Yes", "0")));
+				Program(framework, "CYVETO Framework 2.0", "21", "2.0.0.0", "Yes", "0"), Program(odd, "Odd App", "99", "3.0.0.0", "Unrecognized", "0")));
 			Put(apps, "a/CYVETODiagnostics.exe", "2.0.0.0", "CYVETO Diagnostics");
 			File.Delete(framework);
 			Wizard.StartServer();
@@ -288,13 +289,15 @@ namespace CYVETO.Diagnostics.Tests
 				Assert.Same(page, wizard.WizardHost.ActivePage);
 
 				Dictionary<string, XmlElement> programs = Programs(File.ReadAllText(LastReport));
-				Assert.Equal(new[] { diagnostics, viewer }, programs.Keys.OrderBy(p => p));
+				Assert.Equal(new[] { diagnostics, viewer, odd }, programs.Keys.OrderBy(p => p));
 				Assert.Equal("2.0.0", programs[diagnostics].GetAttribute("localVersion"));
 				Assert.Equal("5.1.0.0", programs[viewer].GetAttribute("localVersion"));
-				Assert.Equal(2, Column(page, "YourSoftware").Length);
+				Assert.Equal(3, Column(page, "YourSoftware").Length);
+				Assert.Equal("      1 Unrecognized (submitted)", Ui.Field<LinkLabel>(page, "linkLabel1").Text);
 				Assert.True(Ui.Field<Button>(page, "btn_QuickScan").Visible);
 
 				File.Delete(viewer);
+				File.Delete(odd);
 				using (Answer answer = new Answer(DialogResult.OK))
 				{
 					Ui.Click(page, "btn_QuickScan");
@@ -302,6 +305,7 @@ namespace CYVETO.Diagnostics.Tests
 				}
 				Assert.Equal(new[] { diagnostics }, Programs(File.ReadAllText(LastReport)).Keys);
 				Assert.Equal(new[] { "CYVETO Diagnostics 1.0" }, Column(page, "YourSoftware"));
+				Assert.Equal("      0 Unrecognized (submitted)", Ui.Field<LinkLabel>(page, "linkLabel1").Text);
 				Assert.StartsWith("WOW all green ticks!", Ui.Field<StatusControl>(page, "scMessage").StatusMessage);
 			});
 		}

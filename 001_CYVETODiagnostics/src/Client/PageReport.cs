@@ -1213,7 +1213,7 @@ namespace CYVETO.Diagnostics.Client
 					this.myToolTip.SetToolTip(linkLabel1, string.Empty);
 				}             
 	              
-				linkLabel1.Text = string.Format(linkLabel1.Text, installedUnrecognized.ToString());
+				linkLabel1.Text = string.Format("      {0} Unrecognized (submitted)", installedUnrecognized.ToString());
 				this.uunrec = installedUnrecognized;
 								
 				this.reportGrid.ResumeLayout(true);
