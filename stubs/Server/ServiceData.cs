@@ -387,18 +387,10 @@ namespace CYVETO.ServiceStandIn
 			}
 		}
 
-		/// <summary>
-		/// Writes to a temporary file first, so a stop during the write leaves the old file whole.
-		/// </summary>
 		private void Save(DataSet dataSet)
 		{
 			dataSet.AcceptChanges();
-			string path = FileOf(dataSet);
-			string temporary = path + ".tmp";
-			dataSet.WriteXml(temporary, XmlWriteMode.IgnoreSchema);
-			if (File.Exists(path))
-				File.Delete(path);
-			File.Move(temporary, path);
+			dataSet.WriteXml(FileOf(dataSet), XmlWriteMode.IgnoreSchema);
 		}
 		#endregion Helpers
 	}

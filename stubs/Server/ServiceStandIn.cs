@@ -110,12 +110,6 @@ namespace CYVETO.ServiceStandIn
 		{
 			try
 			{
-				if (context.Request.HttpMethod != "POST")
-				{
-					WriteText(context.Response, 405, "text/plain", "This service takes SOAP 1.1 POST requests.");
-					return;
-				}
-
 				XmlDocument request = new XmlDocument();
 				request.XmlResolver = null;
 				XmlElement call;
@@ -386,16 +380,6 @@ namespace CYVETO.ServiceStandIn
 			response.ContentType = "text/xml; charset=utf-8";
 			response.ContentLength64 = stream.Length;
 			response.OutputStream.Write(stream.GetBuffer(), 0, (int)stream.Length);
-			response.OutputStream.Close();
-		}
-
-		private static void WriteText(HttpListenerResponse response, int status, string contentType, string text)
-		{
-			byte[] bytes = Encoding.UTF8.GetBytes(text);
-			response.StatusCode = status;
-			response.ContentType = contentType + "; charset=utf-8";
-			response.ContentLength64 = bytes.Length;
-			response.OutputStream.Write(bytes, 0, bytes.Length);
 			response.OutputStream.Close();
 		}
 		#endregion Response writing

@@ -273,8 +273,6 @@ namespace CYVETO.Diagnostics.Client
 			}
 			if (result == DialogResult.OK)
 			{
-				if (Startup.wizard != null)
-					Startup.IsLoggedIn = true;
 				ShowUser();
 				LoadHistory();
 			}

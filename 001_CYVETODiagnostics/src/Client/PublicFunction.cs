@@ -1,6 +1,6 @@
 /*
  * Shared helpers of the client. SendMailWithCC sends one plain or HTML mail, with optional copy
- * and blind-copy recipients and attachments, through the given SMTP host on port 25.
+ * and blind-copy recipients, through the given SMTP host on port 25.
  */
 using System;
 using System.Net.Mail;
@@ -11,7 +11,7 @@ namespace CYVETO.Diagnostics.Client.CYVETOPublicFunction
 	{
 		/// <summary>
 		/// to, cc and bcc may each hold several addresses separated by commas or semicolons; empty
-		/// cc and bcc are left out. attachments may be null. Send errors reach the caller.
+		/// cc and bcc are left out. attachments are not sent. Send errors reach the caller.
 		/// </summary>
 		public void SendMailWithCC(string subject, string body, string from, string to, string cc, string bcc,
 			bool isHtml, string[] attachments, string smtpHost)
@@ -25,17 +25,6 @@ namespace CYVETO.Diagnostics.Client.CYVETOPublicFunction
 				message.Subject = subject;
 				message.Body = body;
 				message.IsBodyHtml = isHtml;
-				if (attachments != null)
-				{
-					foreach (string fileName in attachments)
-					{
-						if (fileName != null && fileName.Length > 0)
-						{
-							message.Attachments.Add(new Attachment(fileName));
-						}
-					}
-				}
-
 				using (SmtpClient client = new SmtpClient(smtpHost, 25))
 				{
 					client.Send(message);

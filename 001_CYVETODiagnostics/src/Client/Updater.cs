@@ -86,24 +86,8 @@ namespace CYVETO.Diagnostics.Client
 
 				if (localVersion == null || CompareDataVersions(downloadedVersion, localVersion) > 0)
 				{
-					// Stored as UTF-8 whatever encoding the service's text declared. It is saved
-					// beside the target first, so a failed write never leaves a partial file.
-					XmlDeclaration declaration = downloaded.FirstChild as XmlDeclaration;
-					if (declaration != null)
-					{
-						declaration.Encoding = "utf-8";
-					}
 					Directory.CreateDirectory(ClientCommon.DataFolder);
-					string partFile = Versions.FileName + ".part";
-					try
-					{
-						downloaded.Save(partFile);
-						File.Copy(partFile, Versions.FileName, true);
-					}
-					finally
-					{
-						File.Delete(partFile);
-					}
+					downloaded.Save(Versions.FileName);
 					localVersion = downloadedVersion;
 				}
 				status = UpdateStatus.Pass;

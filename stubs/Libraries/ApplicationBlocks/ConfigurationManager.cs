@@ -15,7 +15,7 @@ namespace Microsoft.ApplicationBlocks.ConfigurationManagement
 	{
 		public static readonly ItemCollection Items = new ItemCollection();
 
-		public static string FilePath
+		private static string FilePath
 		{
 			get
 			{

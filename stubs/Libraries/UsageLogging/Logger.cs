@@ -5,7 +5,7 @@
  * table's rows and, on a background thread, appends them to the XML file UsageLog.xml in the
  * program's data folder (ApplicationData/CYVETO/CYVETO Diagnostics), one element per row named
  * after the table with a child element per column, under the root element UsageLog. It then
- * raises LogCompleted on that thread, with the error if writing failed.
+ * raises LogCompleted on that thread.
  */
 using System;
 using System.Collections.Generic;
@@ -18,31 +18,10 @@ using System.Xml;
 namespace CYVETO.Framework.UsageLogging
 {
 	/// <summary>
-	/// The outcome of Logger.LogAsync: how many rows were written, or the error that stopped it.
+	/// Raised by Logger.LogAsync when it has finished.
 	/// </summary>
 	public class LogCompletedEventArgs : EventArgs
 	{
-		private readonly int rowsLogged;
-		private readonly Exception error;
-
-		public LogCompletedEventArgs(int rowsLogged, Exception error)
-		{
-			this.rowsLogged = rowsLogged;
-			this.error = error;
-		}
-
-		public int RowsLogged
-		{
-			get { return rowsLogged; }
-		}
-
-		/// <summary>
-		/// Null when the rows were recorded.
-		/// </summary>
-		public Exception Error
-		{
-			get { return error; }
-		}
 	}
 
 	public class Logger
@@ -109,7 +88,6 @@ namespace CYVETO.Framework.UsageLogging
 
 		private void WriteRows(string tableName, List<KeyValuePair<string, string>[]> rows)
 		{
-			Exception error = null;
 			try
 			{
 				string folder = Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "CYVETO"), "CYVETO Diagnostics");
@@ -133,22 +111,16 @@ namespace CYVETO.Framework.UsageLogging
 						}
 						doc.DocumentElement.AppendChild(entry);
 					}
-					// Written beside the log and then moved over it, so a failed write leaves
-					// the earlier entries intact.
-					string temporary = path + ".tmp";
-					doc.Save(temporary);
-					if (File.Exists(path))
-						File.Delete(path);
-					File.Move(temporary, path);
+					doc.Save(path);
 				}
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
-				error = ex;
+				// The rows are lost; the program goes on.
 			}
 			LogCompletedEventHandler handler = LogCompleted;
 			if (handler != null)
-				handler(this, new LogCompletedEventArgs(error == null ? rows.Count : 0, error));
+				handler(this, new LogCompletedEventArgs());
 		}
 	}
 }

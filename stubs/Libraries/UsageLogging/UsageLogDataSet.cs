@@ -45,17 +45,6 @@ namespace CYVETO.Framework.UsageLogging
 				this.Rows.Add(row);
 			}
 
-			/// <summary>
-			/// A clone or copy of the table is an empty BraroVanDataTable; DataTable then copies
-			/// the columns and rows into it.
-			/// </summary>
-			protected override DataTable CreateInstance()
-			{
-				BraroVanDataTable table = new BraroVanDataTable();
-				table.Columns.Clear();
-				return table;
-			}
-
 			protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
 			{
 				return new BraroVanRow(builder);

@@ -3,7 +3,7 @@
  * Each cell holds a fraction from 0 to 1 and draws it as a horizontal bar filled with a gradient
  * from FillFromColor to FillToColor and outlined in BorderColor, with the value formatted by the
  * cell style's Format (such as "P0", so 0.25 reads "25 %") written over it in the style's
- * ForeColor. An empty, DBNull or non-numeric value draws only the background. The cells are not
+ * ForeColor, centred. An empty or DBNull value draws only the background. The cells are not
  * editable.
  */
 using System;
@@ -53,17 +53,6 @@ namespace CYVETO.Framework.WindowsUI.Controls
 			set { fillToColor = value; InvalidateOwnColumn(); }
 		}
 
-		public override DataGridViewCell CellTemplate
-		{
-			get { return base.CellTemplate; }
-			set
-			{
-				if (value != null && !(value is DataGridBarChartCell))
-					throw new InvalidCastException("The cell template of a DataGridBarChartColumn must be a DataGridBarChartCell.");
-				base.CellTemplate = value;
-			}
-		}
-
 		/// <summary>
 		/// Copies the bar colours too; the grid clones columns, for instance when it shares them.
 		/// </summary>
@@ -110,38 +99,13 @@ namespace CYVETO.Framework.WindowsUI.Controls
 		}
 
 		/// <summary>
-		/// The cell's value as a fraction, or NaN when it is empty or not a number. Bound columns
-		/// may deliver the value as text, so strings are parsed too.
+		/// The cell's value as a fraction, or NaN when it is empty.
 		/// </summary>
 		internal static double ToFraction(object value)
 		{
 			if (value == null || value == DBNull.Value)
 				return double.NaN;
-			try
-			{
-				string text = value as string;
-				if (text != null)
-				{
-					double parsed;
-					if (double.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out parsed)
-						|| double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out parsed))
-						return parsed;
-					return double.NaN;
-				}
-				return Convert.ToDouble(value, CultureInfo.InvariantCulture);
-			}
-			catch (InvalidCastException)
-			{
-				return double.NaN;
-			}
-			catch (FormatException)
-			{
-				return double.NaN;
-			}
-			catch (OverflowException)
-			{
-				return double.NaN;
-			}
+			return Convert.ToDouble(value, CultureInfo.InvariantCulture);
 		}
 
 		/// <summary>
@@ -222,36 +186,8 @@ namespace CYVETO.Framework.WindowsUI.Controls
 			if (text.Length > 0)
 			{
 				Color textColor = selected ? cellStyle.SelectionForeColor : cellStyle.ForeColor;
-				TextRenderer.DrawText(graphics, text, cellStyle.Font, area, textColor, TextFlags(cellStyle.Alignment));
-			}
-		}
-
-		/// <summary>
-		/// Text placement from the style's Alignment; not set means centred over the bar area.
-		/// </summary>
-		private static TextFormatFlags TextFlags(DataGridViewContentAlignment alignment)
-		{
-			TextFormatFlags flags = TextFormatFlags.SingleLine | TextFormatFlags.NoPrefix | TextFormatFlags.EndEllipsis;
-			switch (alignment)
-			{
-				case DataGridViewContentAlignment.TopLeft:
-					return flags | TextFormatFlags.Top | TextFormatFlags.Left;
-				case DataGridViewContentAlignment.TopCenter:
-					return flags | TextFormatFlags.Top | TextFormatFlags.HorizontalCenter;
-				case DataGridViewContentAlignment.TopRight:
-					return flags | TextFormatFlags.Top | TextFormatFlags.Right;
-				case DataGridViewContentAlignment.MiddleLeft:
-					return flags | TextFormatFlags.VerticalCenter | TextFormatFlags.Left;
-				case DataGridViewContentAlignment.MiddleRight:
-					return flags | TextFormatFlags.VerticalCenter | TextFormatFlags.Right;
-				case DataGridViewContentAlignment.BottomLeft:
-					return flags | TextFormatFlags.Bottom | TextFormatFlags.Left;
-				case DataGridViewContentAlignment.BottomCenter:
-					return flags | TextFormatFlags.Bottom | TextFormatFlags.HorizontalCenter;
-				case DataGridViewContentAlignment.BottomRight:
-					return flags | TextFormatFlags.Bottom | TextFormatFlags.Right;
-				default:
-					return flags | TextFormatFlags.VerticalCenter | TextFormatFlags.HorizontalCenter;
+				TextRenderer.DrawText(graphics, text, cellStyle.Font, area, textColor, TextFormatFlags.SingleLine | TextFormatFlags.NoPrefix | TextFormatFlags.EndEllipsis
+					| TextFormatFlags.VerticalCenter | TextFormatFlags.HorizontalCenter);
 			}
 		}
 	}

@@ -2,14 +2,9 @@
  * Stand-in for the CYVETO Windows UI framework's progress form, written from its callers. The
  * form runs its Task's Run on a background thread and shows the task's Description, its latest
  * progress message and a progress bar. With AutoStart the task starts as soon as the form is
- * shown; otherwise the Start button starts it. When Run returns, DialogResult becomes OK for true
- * and Abort for false or an exception; with AutoClose the form then closes, otherwise it shows the
- * outcome and its button closes it. An exception from Run counts as failure; with
- * AllowBubbleExceptions on, the form also closes and hands the exception to the UI thread's
- * exception handling (Application.OnThreadException, where an exception thrown by a UI event
- * handler goes; a throw inside a BeginInvoke callback would be swallowed by Mono). Cancel (allowed by
- * CancelEnabled) closes the form with DialogResult.Cancel and ignores the rest of the task's
- * reports; the task itself cannot be stopped and finishes in the background.
+ * shown. When Run returns, DialogResult becomes OK for true and Abort for false or an exception,
+ * which closes the form when AutoClose is on. Without CancelEnabled the user cannot close the form
+ * while the task runs.
  */
 using System;
 using System.ComponentModel;
@@ -24,18 +19,13 @@ namespace CYVETO.Framework.WindowsUI.Threading
 		private readonly Label descriptionLabel;
 		private readonly Label messageLabel;
 		private readonly ProgressBar progressBar;
-		private readonly Button actionButton;
 
 		private ProgressWorker task;
 		private bool autoStart = true;
 		private bool autoClose = true;
 		private bool allowBubbleExceptions;
 		private bool cancelEnabled = true;
-
-		private bool running;
 		private bool finished;
-		private bool abandoned;
-		private DialogResult outcome = DialogResult.None;
 
 		public ProgressForm()
 		{
@@ -45,7 +35,7 @@ namespace CYVETO.Framework.WindowsUI.Threading
 			this.MinimizeBox = false;
 			this.ShowInTaskbar = false;
 			this.StartPosition = FormStartPosition.CenterParent;
-			this.ClientSize = new Size(380, 130);
+			this.ClientSize = new Size(380, 95);
 
 			descriptionLabel = new Label();
 			descriptionLabel.Name = "descriptionLabel";
@@ -64,17 +54,9 @@ namespace CYVETO.Framework.WindowsUI.Threading
 			progressBar.Maximum = 100;
 			progressBar.SetBounds(12, 60, 356, 20);
 
-			actionButton = new Button();
-			actionButton.Name = "actionButton";
-			actionButton.SetBounds(293, 95, 75, 23);
-			actionButton.UseVisualStyleBackColor = true;
-			actionButton.Click += new EventHandler(actionButton_Click);
-
 			this.Controls.Add(descriptionLabel);
 			this.Controls.Add(messageLabel);
 			this.Controls.Add(progressBar);
-			this.Controls.Add(actionButton);
-			UpdateButton();
 		}
 
 		#region Properties
@@ -89,11 +71,8 @@ namespace CYVETO.Framework.WindowsUI.Threading
 			get { return task; }
 			set
 			{
-				if (running)
-					throw new InvalidOperationException("The task cannot be replaced while it runs.");
 				task = value;
 				descriptionLabel.Text = task == null ? string.Empty : task.Description;
-				UpdateButton();
 			}
 		}
 
@@ -104,7 +83,7 @@ namespace CYVETO.Framework.WindowsUI.Threading
 		public bool AutoStart
 		{
 			get { return autoStart; }
-			set { autoStart = value; UpdateButton(); }
+			set { autoStart = value; }
 		}
 
 		/// <summary>
@@ -118,7 +97,7 @@ namespace CYVETO.Framework.WindowsUI.Threading
 		}
 
 		/// <summary>
-		/// Hand an exception from the task to the UI thread's exception handling as well as failing.
+		/// An exception from the task counts as failure; this form hands it on nowhere else.
 		/// </summary>
 		[DefaultValue(false)]
 		public bool AllowBubbleExceptions
@@ -128,13 +107,13 @@ namespace CYVETO.Framework.WindowsUI.Threading
 		}
 
 		/// <summary>
-		/// Whether the user may cancel (button or window close) while the task runs.
+		/// Whether the user may close the form while the task runs.
 		/// </summary>
 		[DefaultValue(true)]
 		public bool CancelEnabled
 		{
 			get { return cancelEnabled; }
-			set { cancelEnabled = value; UpdateButton(); }
+			set { cancelEnabled = value; }
 		}
 
 		#endregion
@@ -144,24 +123,14 @@ namespace CYVETO.Framework.WindowsUI.Threading
 		protected override void OnShown(EventArgs e)
 		{
 			base.OnShown(e);
-			if (autoStart)
-				StartTask();
-		}
-
-		private void StartTask()
-		{
-			if (running || finished || task == null)
-				return;
-			running = true;
-			descriptionLabel.Text = task.Description;
-			messageLabel.Text = string.Empty;
-			progressBar.Value = 0;
-			UpdateButton();
-			task.ProgressChanged += new EventHandler<ProgressChangedEventArgs>(task_ProgressChanged);
-			Thread worker = new Thread(new ThreadStart(RunTask));
-			worker.Name = "ProgressForm task";
-			worker.IsBackground = true;
-			worker.Start();
+			if (autoStart && task != null)
+			{
+				task.ProgressChanged += new EventHandler<ProgressChangedEventArgs>(task_ProgressChanged);
+				Thread worker = new Thread(new ThreadStart(RunTask));
+				worker.Name = "ProgressForm task";
+				worker.IsBackground = true;
+				worker.Start();
+			}
 		}
 
 		/// <summary>
@@ -170,22 +139,25 @@ namespace CYVETO.Framework.WindowsUI.Threading
 		private void RunTask()
 		{
 			bool succeeded = false;
-			Exception error = null;
 			try
 			{
 				succeeded = task.Run();
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
-				error = ex;
+				// A failed task ends with Abort, like one whose Run returns false.
 			}
 			task.ProgressChanged -= new EventHandler<ProgressChangedEventArgs>(task_ProgressChanged);
-			PostToForm(delegate { TaskFinished(succeeded, error); });
+			PostToForm(delegate { TaskFinished(succeeded); });
 		}
 
 		private void task_ProgressChanged(object sender, ProgressChangedEventArgs e)
 		{
-			PostToForm(delegate { ShowProgress(e); });
+			PostToForm(delegate
+			{
+				messageLabel.Text = e.Message;
+				progressBar.Value = Math.Max(progressBar.Minimum, Math.Min(progressBar.Maximum, e.Percent));
+			});
 		}
 
 		/// <summary>
@@ -204,98 +176,25 @@ namespace CYVETO.Framework.WindowsUI.Threading
 			}
 		}
 
-		private void ShowProgress(ProgressChangedEventArgs e)
+		private void TaskFinished(bool succeeded)
 		{
-			if (abandoned || finished)
-				return;
-			messageLabel.Text = e.Message;
-			progressBar.Value = Math.Max(progressBar.Minimum, Math.Min(progressBar.Maximum, e.Percent));
-		}
-
-		private void TaskFinished(bool succeeded, Exception error)
-		{
-			running = false;
 			finished = true;
-			if (abandoned)
-				return;
-			outcome = succeeded && error == null ? DialogResult.OK : DialogResult.Abort;
-			if (outcome == DialogResult.OK)
+			if (autoClose)
 			{
-				progressBar.Value = progressBar.Maximum;
-				messageLabel.Text = "Completed.";
+				// Setting DialogResult ends a modal form; a modeless one is closed explicitly.
+				this.DialogResult = succeeded ? DialogResult.OK : DialogResult.Abort;
+				if (!this.Modal)
+					this.Close();
 			}
-			else
-			{
-				messageLabel.Text = error == null ? "Failed." : "Failed: " + error.Message;
-			}
-			UpdateButton();
-			if (autoClose || (error != null && allowBubbleExceptions))
-				CloseWith(outcome);
-			if (error != null && allowBubbleExceptions)
-				Application.OnThreadException(error);
-		}
-
-		private void CloseWith(DialogResult result)
-		{
-			// Setting DialogResult ends a modal form; a modeless one is closed explicitly.
-			this.DialogResult = result;
-			if (!this.Modal)
-				this.Close();
 		}
 
 		#endregion
-
-		#region Button and closing
-
-		/// <summary>
-		/// Before the run the button starts the task (without AutoStart), during it cancels, and
-		/// after it closes the form with the outcome.
-		/// </summary>
-		private void UpdateButton()
-		{
-			if (finished)
-			{
-				actionButton.Text = "Close";
-				actionButton.Enabled = true;
-			}
-			else if (running || autoStart)
-			{
-				actionButton.Text = "Cancel";
-				actionButton.Enabled = cancelEnabled;
-			}
-			else
-			{
-				actionButton.Text = "Start";
-				actionButton.Enabled = task != null;
-			}
-		}
-
-		private void actionButton_Click(object sender, EventArgs e)
-		{
-			if (finished)
-				CloseWith(outcome);
-			else if (running || autoStart)
-				CloseWith(DialogResult.Cancel);
-			else
-				StartTask();
-		}
 
 		protected override void OnFormClosing(FormClosingEventArgs e)
 		{
 			base.OnFormClosing(e);
-			if (e.Cancel || finished)
-				return;
-			if (running && !cancelEnabled && e.CloseReason == CloseReason.UserClosing)
-			{
+			if (!finished && !cancelEnabled && e.CloseReason == CloseReason.UserClosing)
 				e.Cancel = true;
-				return;
-			}
-			// Closed before the task ended: its remaining reports and outcome are ignored.
-			abandoned = true;
-			if (this.DialogResult == DialogResult.None)
-				this.DialogResult = DialogResult.Cancel;
 		}
-
-		#endregion
 	}
 }
