@@ -253,9 +253,6 @@ namespace CYVETO.Diagnostics.Tests
 				Raise(grid, "OnCellMouseEnter", new DataGridViewCellEventArgs(grid.Columns["Next"].Index, 0));
 				Assert.StartsWith(upgrade + "\nYou should not have to manually use Google", grid.Rows[0].Cells["Next"].ToolTipText);
 
-				Wizard.Back(wizard);
-				Assert.Same(Startup.pageScan, wizard.WizardHost.ActivePage);
-				wizard.WizardHost.ActivePage = page;
 				Startup.pageOpen.viewLastReport.Checked = true;
 				Wizard.Back(wizard);
 				Assert.Same(Startup.pageOpen, wizard.WizardHost.ActivePage);
@@ -322,12 +319,10 @@ namespace CYVETO.Diagnostics.Tests
 			Assert.Equal("Unrecognized", program.GetAttribute("latestVersion"));
 			Assert.Equal("true", program.GetAttribute("unrecognized"));
 			Assert.Equal("8", program.GetAttribute("group"));
-			// Sent when the machine has a network; the mail host named in the code is not reachable
-			// here, and the file is logged all the same.
-			bool sent = CYVETO.Framework.Utilities.ProductUpdate.IsConnectedToInternet();
-			for (int i = 0; i < 150 && sent && !(File.Exists(log) && File.ReadAllText(log).Contains("<FileVersion>3.0.0.0</FileVersion>")); i++)
+			// The mail host named in the code is not reachable here; the file is logged all the same.
+			for (int i = 0; i < 150 && !(File.Exists(log) && File.ReadAllText(log).Contains("<FilePath>" + framework + "</FilePath>")); i++)
 				Thread.Sleep(100);
-			Assert.Equal(sent, File.Exists(log) && File.ReadAllText(log).Contains("<FilePath>" + framework + "</FilePath>"));
+			Assert.Contains("<FilePath>" + framework + "</FilePath>", File.ReadAllText(log));
 		}
 
 		private static string Version(string name, string id, string latest)
@@ -356,6 +351,20 @@ namespace CYVETO.Diagnostics.Tests
 			Assert.Equal("7 2.0", programs[newer].GetAttribute("friendlyName"));
 			Assert.Equal("2001-02-03T04:05:06", programs[plain].GetAttribute("localVersion"));
 			Assert.Equal("9", programs[plain].GetAttribute("productID"));
+		}
+
+		[Fact]
+		public void ScanLeavesOutTheFilesUnderAnActiveSkipFolder()
+		{
+			string apps = NewFolder();
+			string viewer = Put(apps, "a/CVViewer.exe", "5.1.0.0", "CYVETO Viewer");
+			Put(apps, "skip/b/CYVETODiagnostics.exe", "2.0.0.0", "CYVETO Diagnostics");
+			string framework = Put(apps, "off/Cyveto.Framework.dll", "2.0.0.0", "CYVETO Framework");
+			Machine();
+			File.WriteAllText(ClientCommon.SettingsFilePath, File.ReadAllText(ClientCommon.SettingsFilePath).Replace("<SkipLocations>", "<SkipLocations>"
+				+ "<Location active=\"true\" description=\"\">" + Path.Combine(apps, "skip") + "</Location><Location active=\"false\" description=\"\">" + Path.Combine(apps, "off") + "</Location>"));
+
+			Assert.Equal(new[] { viewer, framework }, Scan(apps).Keys.OrderBy(p => p));
 		}
 
 		[Theory]

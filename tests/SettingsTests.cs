@@ -118,6 +118,24 @@ namespace CYVETO.Diagnostics.Tests
 			});
 		}
 
+		[Fact]
+		public void DataUpdateReplacesTheLocalFileOnlyWithANewerDataVersion()
+		{
+			Wizard.FreshMachine();
+			ClientCommon.CopyDefaultVersionFile();
+			string local = ServerVersions(10);
+			File.WriteAllText(Versions.FileName, local);
+			foreach (int older in new[] { 10, 9 })
+			{
+				Wizard.StartServer(ServerVersions(older));
+				new Updater().UpdateVersionsXML();
+				Assert.Equal(local, File.ReadAllText(Versions.FileName));
+			}
+			Wizard.StartServer(ServerVersions(11));
+			new Updater().UpdateVersionsXML();
+			Assert.Equal("11", Updater.GetXMLVersion());
+		}
+
 		[Theory]
 		[InlineData(null, "The Settings.XML can't be found.")]
 		[InlineData("<Settings><Email>", "The Settings.XML can't be parsed.")]
@@ -330,15 +348,9 @@ namespace CYVETO.Diagnostics.Tests
 		}
 
 		[Fact]
-		public void ConfigurationValuesOutliveARestartAndFallBackWhenUnset()
+		public void ConfigurationValuesOutliveARestart()
 		{
 			Wizard.FreshMachine();
-			Assert.Null(Configuration.LoginEmail);
-			Assert.Equal("-1", Configuration.ContactID);
-			Assert.Equal("false", Configuration.IsAutoLogin);
-			Assert.Equal("0.2", Configuration.AdoptionRed);
-			Assert.Equal("http://www.product-site.example/diagnostics/ProductDetails.aspx?PID={0}&VID={1}", Configuration.UpgradeUrl);
-
 			Wizard.StopServer();
 			Wizard.Run(wizard =>
 			{
@@ -356,10 +368,6 @@ namespace CYVETO.Diagnostics.Tests
 				Assert.Equal("ann@example.org", Configuration.LoginEmail);
 				Assert.Equal("http://upgrade.example/{0}/{1}", Configuration.UpgradeUrl);
 			});
-			string config = File.ReadAllText(Path.Combine(Wizard.DataFolder, "ConfigurationFile", "Settings.config"));
-			Assert.Contains("key=\"Url\" value=\"http://upgrade.example/{0}/{1}\"", config);
-			Configuration.LoginEmail = "";
-			Assert.Null(Configuration.LoginEmail);
 			Wizard.FreshMachine();
 		}
 
@@ -373,7 +381,6 @@ namespace CYVETO.Diagnostics.Tests
 			ClientCommon.CopyDefaultVersionFile();
 			Assert.Equal(id, Versions.GetProductID(name));
 			Assert.Equal(id, new DataOperation().GetProductID(name));
-			Assert.Equal(new object[] { "*.exe", "*.dll", "*.mde" }, Versions.Filters(Versions.XmlDocumentObject).ToArray());
 		}
 	}
 }

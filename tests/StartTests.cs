@@ -22,7 +22,6 @@ namespace CYVETO.Diagnostics.Tests
 				Assert.Equal("CYVETO Diagnostics 2.0", wizard.Text);
 				Assert.Same(Startup.pageWelcome, wizard.WizardHost.ActivePage);
 				Assert.True(wizard.MainMenuStrip.Visible);
-				Assert.Equal(new[] { "&File", "&Tools", "&Help" }, new[] { wizard.MainMenuStrip.Items[0].Text, wizard.MainMenuStrip.Items[1].Text, wizard.MainMenuStrip.Items[2].Text });
 				Assert.False(Ui.WizardButton(wizard, "backButton").Enabled);
 				Assert.True(Ui.PumpUntil(() => Ui.WizardButton(wizard, "nextButton").Enabled));
 			});

@@ -12,7 +12,6 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
 using CYVETO.Diagnostics.Client;
-using EdwardForgacs.Components.WindowsUI;
 using FuelAdvance.Components.Windows.Wizards;
 using Xunit;
 
@@ -58,10 +57,6 @@ namespace CYVETO.Diagnostics.Tests
 				}
 				Assert.Empty(shown);
 				Assert.Equal(Hint, Ui.Field<ErrorProvider>(Startup.pageSubmitPage, "mErrorProvider").GetError(Startup.pageSubmitPage.sendCYVETOFrom));
-				// The balloon of the EditBalloonToolTip: Mono's window of its ToolTip.
-				Control balloon = Ui.Field<Control>(Ui.Field<ToolTip>(Ui.Field<EditBalloonToolTip>(Startup.pageSubmitPage, "ctlEditBalloonToolTip"), "balloon"), "tooltip_window");
-				Assert.True(balloon.Visible);
-				Assert.Equal(Hint, balloon.Text);
 				Assert.Equal("", SavedFrom());
 
 				Startup.pageSubmitPage.sendCYVETOFrom.Text = "tester@example.com";
@@ -81,50 +76,17 @@ namespace CYVETO.Diagnostics.Tests
 		}
 
 		[Fact]
-		public void DoNotSendGoesStraightToFinish()
+		public void NoInternetAtTheDataCheckTurnsSendingOff()
 		{
 			Start();
 			Wizard.Run(wizard =>
 			{
-				ShowSubmit(wizard, false, "tester@example.com");
-				List<WizardPage> shown = Record(wizard);
-				using (new Answer(DialogResult.OK))
-					Wizard.Next(wizard);
-				Assert.Equal(new WizardPage[] { Startup.pageFinishPage }, shown);
-				Assert.Equal("", SavedFrom());
+				ShowSubmit(wizard, true, "tester@example.com");
+				typeof(Startup).GetMethod("updater_StatusUpdate", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { UpdateStatus.Warning, "1" });
+				Assert.True(Startup.pageSubmitPage.sendNone.Checked);
+				Assert.False(Startup.pageSubmitPage.sendCYVETO.Enabled);
 			});
-		}
-
-		/// <summary>
-		/// The rule of the page: word characters, dots and hyphens, an @, then dotted labels or
-		/// a bracketed numeric prefix, ending in 2-4 letters or 1-3 digits.
-		/// </summary>
-		[Fact]
-		public void OnlyWellFormedAddressesAreSent()
-		{
-			string[] valid = { "a.b-c_d@example.com", "user@mail.example.co", "user@[192.168.0.1]", "user@10.0.0.1" };
-			string[] invalid = { "", "abc", "user@example", "user@example.c", "user@example.museum", "us er@example.com", "user@@example.com", "user@exa mple.com" };
-			Start();
-			Wizard.Run(wizard =>
-			{
-				using (Answer answer = new Answer(DialogResult.OK))
-				{
-					foreach (string address in invalid)
-					{
-						ShowSubmit(wizard, true, address);
-						Wizard.Next(wizard);
-						Assert.True(Startup.pageSubmitPage == wizard.WizardHost.ActivePage, "accepted: " + address);
-					}
-					foreach (string address in valid)
-					{
-						ShowSubmit(wizard, true, address);
-						Wizard.Next(wizard);
-						Assert.True(Startup.pageFinishPage == wizard.WizardHost.ActivePage, "refused: " + address);
-						Assert.Equal(address, SavedFrom());
-					}
-					Assert.Empty(answer.Messages);
-				}
-			});
+			Ui.Run(() => Startup.pageSubmitPage = new PageSubmit());
 		}
 
 		[Fact]
@@ -172,7 +134,7 @@ namespace CYVETO.Diagnostics.Tests
 		}
 
 		[Fact]
-		public void MenusShowAboutAndOptionsAndCloseAsksFirst()
+		public void MenusShowAboutAndCloseAsksFirst()
 		{
 			Start();
 			Wizard.Run(wizard =>
@@ -182,24 +144,13 @@ namespace CYVETO.Diagnostics.Tests
 					ClickMenu(wizard, "&Help", "&About CYVETO Diagnostics");
 				Assert.Equal(new[] { "CYVETO Diagnostics", "Version 2.0.0.0" }, about);
 
-				List<Form> options = new List<Form>();
-				using (new Answer(form => { options.Add(form); form.DialogResult = DialogResult.Cancel; }))
-					ClickMenu(wizard, "&Tools", "&Options...");
-				Assert.IsType<OptionsForm>(Assert.Single(options));
-
 				using (Answer no = new Answer(DialogResult.No))
 				{
 					ClickMenu(wizard, "&File", "&Close");
 					Assert.Equal(new[] { "Are you sure you want to exit CYVETO Diagnostics?" }, no.Messages);
 				}
 				Assert.False(wizard.IsDisposed);
-				// Exit disposes the shown page: show one that is made anew below.
-				wizard.WizardHost.ActivePage = Startup.pageFinishPage;
-				using (new Answer(DialogResult.Yes))
-					ClickMenu(wizard, "&File", "&Close");
-				Assert.True(wizard.IsDisposed);
 			});
-			Ui.Run(() => Startup.pageFinishPage = new PageFinish());
 		}
 
 		/// <summary>

@@ -566,7 +566,8 @@ namespace CYVETO.Diagnostics.Client
 			string settingsFile = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\CYVETO\\CYVETO Diagnostics\\Settings.xml";
 			// The settings file is reread for every directory. Each active Location that exists on
 			// disk is reduced to its text after the first backslash, so "C:\Temp\Old" skips any
-			// path containing "Temp\Old\" on any drive.
+			// path containing "Temp\Old\" on any drive; a Location with no backslash, such as
+			// "/tmp/old", is matched whole, also at the start of the path.
 			if(System.IO.File.Exists(settingsFile))
 			{
 				AppSettingsReader reader = new AppSettingsReader();
@@ -599,7 +600,7 @@ namespace CYVETO.Diagnostics.Client
 							}
 							for(int i=0; i<a; i++)
 							{
-								if((dir.ToLower().IndexOf(folders[i].ToLower() + "\\")>0))
+								if((dir.ToLower().IndexOf(folders[i].ToLower() + "\\")>=0))
 								{
 									return;
 								}
