@@ -255,7 +255,7 @@ namespace CYVETO.Diagnostics.Tests
 					Ui.Click(options.dataEntryControl1, "okButton");
 				}))
 				{
-					((ToolStripMenuItem)wizard.MainMenuStrip.Items[1]).DropDownItems.Cast<ToolStripItem>().Single(item => item.Text == "&Options...").PerformClick();
+					Wizard.ClickMenu(wizard, "&Tools", "&Options...");
 				}
 				Assert.Equal("2 Checked", shown);
 				Assert.False(Startup.bolSendUsageInfo);

@@ -20,24 +20,11 @@ namespace CYVETO.Diagnostics.Tests
 	public class SubmitMenuTests : IDisposable
 	{
 		private const string Hint = "Please enter a valid email address before submitting your report.";
-		private readonly ThreadExceptionEventHandler onThread = (ThreadExceptionEventHandler)Delegate.CreateDelegate(typeof(ThreadExceptionEventHandler),
-			typeof(Startup).GetMethod("Application_ThreadException", BindingFlags.NonPublic | BindingFlags.Static));
-
-		/// <summary>
-		/// Hooks Startup's handler as Main does. Without one, Mono ends the message loop on a fault
-		/// in a window message (its LinkLabel on the welcome page throws now and then).
-		/// </summary>
-		public SubmitMenuTests()
-		{
-			Application.ThreadException += onThread;
-		}
-
 		/// <summary>
 		/// Leaves a welcome page never shown for the next test, as at a program start.
 		/// </summary>
 		public void Dispose()
 		{
-			Application.ThreadException -= onThread;
 			Ui.Run(() => Startup.pageWelcome = new PageWelcome());
 		}
 
@@ -102,7 +89,7 @@ namespace CYVETO.Diagnostics.Tests
 				Assert.Equal("", Startup.pageSubmitPage.sendCYVETOFrom.Text);
 
 				using (new Answer(SignIn))
-					ClickMenu(wizard, "&File", "&Login");
+					Wizard.ClickMenu(wizard, "&File", "&Login");
 				Startup.pageSubmitPage = new PageSubmit();
 				ShowSubmit(wizard, true, null);
 				Assert.True(Ui.PumpUntil(() => Startup.pageSubmitPage.sendCYVETOFrom.Text == "member@example.com"));
@@ -141,12 +128,12 @@ namespace CYVETO.Diagnostics.Tests
 			{
 				List<string> about = new List<string>();
 				using (new Answer(form => { About box = form as About; if (box != null) { about.Add(box.lblProductName.Text); about.Add(box.lblVersion.Text); } form.DialogResult = DialogResult.OK; }))
-					ClickMenu(wizard, "&Help", "&About CYVETO Diagnostics");
+					Wizard.ClickMenu(wizard, "&Help", "&About CYVETO Diagnostics");
 				Assert.Equal(new[] { "CYVETO Diagnostics", "Version 2.0.0.0" }, about);
 
 				using (Answer no = new Answer(DialogResult.No))
 				{
-					ClickMenu(wizard, "&File", "&Close");
+					Wizard.ClickMenu(wizard, "&File", "&Close");
 					Assert.Equal(new[] { "Are you sure you want to exit CYVETO Diagnostics?" }, no.Messages);
 				}
 				Assert.False(wizard.IsDisposed);
@@ -256,19 +243,6 @@ namespace CYVETO.Diagnostics.Tests
 			XmlDocument settings = new XmlDocument();
 			settings.Load(Path.Combine(Wizard.DataFolder, "Settings.xml"));
 			return settings.SelectSingleNode("/Settings/Email/From").InnerText;
-		}
-
-		private static void ClickMenu(Form wizard, string menu, string item)
-		{
-			foreach (ToolStripMenuItem top in wizard.MainMenuStrip.Items)
-				if (top.Text == menu)
-					foreach (ToolStripItem entry in top.DropDownItems)
-						if (entry.Text == item)
-						{
-							entry.PerformClick();
-							return;
-						}
-			throw new ArgumentException("no menu item " + menu + " > " + item);
 		}
 
 		private static void SignIn(Form form)

@@ -151,5 +151,18 @@ namespace CYVETO.Diagnostics.Tests
 			Ui.WizardButton(wizard, "backButton").PerformClick();
 			Application.DoEvents();
 		}
+
+		public static void ClickMenu(Form wizard, string menu, string item)
+		{
+			foreach (ToolStripMenuItem top in wizard.MainMenuStrip.Items)
+				if (top.Text == menu)
+					foreach (ToolStripItem entry in top.DropDownItems)
+						if (entry.Text == item)
+						{
+							entry.PerformClick();
+							return;
+						}
+			throw new ArgumentException("no menu item " + menu + " > " + item);
+		}
 	}
 }
