@@ -145,13 +145,23 @@ namespace CYVETO.Diagnostics.Tests
 			string viewer = Put(apps, "b/c/CVViewer.exe", "5.0.0.0", "CYVETO Viewer");
 			Machine(apps);
 			Wizard.StartServer();
+			// With no waiting time set, the settings file is still looked for once.
+			CYVETO.Diagnostics.Client.Properties.Settings.Default["VersionsFileWaitingTime"] = 0;
 			Wizard.Run(wizard =>
 			{
 				List<string> titles = new List<string>();
-				wizard.TextChanged += (sender, e) => titles.Add(wizard.Text);
+				bool startUsableWhileWaiting = false;
+				wizard.TextChanged += (sender, e) =>
+				{
+					titles.Add(wizard.Text);
+					startUsableWhileWaiting |= wizard.Text.StartsWith("0% ") && Ui.Field<Button>(Startup.pageScan, "btnStart").Enabled;
+				};
 				ToReadyPage(wizard);
 				Wizard.Next(wizard);
 				Assert.True(Ui.PumpUntil(() => wizard.WizardHost.ActivePage is PageReport));
+				CYVETO.Diagnostics.Client.Properties.Settings.Default["VersionsFileWaitingTime"] = 3;
+
+				Assert.False(startUsableWhileWaiting);
 
 				Assert.Contains(titles, t => t.Contains("% completed - "));
 				Assert.DoesNotContain("%", wizard.Text);
@@ -228,6 +238,25 @@ namespace CYVETO.Diagnostics.Tests
 				Assert.All(grid.Rows.Cast<DataGridViewRow>(), r => Assert.True(r.Visible));
 				Ui.Field<CheckBox>(page, "chkShowOtherColumns").Checked = true;
 				Assert.True(grid.Columns["YourVersion"].Visible && grid.Columns["Location"].Visible);
+
+				// A right click on the header with no row selected opens the menu.
+				grid.ClearSelection();
+				ContextMenu menu = Ui.Field<ContextMenu>(page, "reportGridContextMenu");
+				bool shown = false;
+				System.Windows.Forms.Timer close = new System.Windows.Forms.Timer { Interval = 300 };
+				close.Tick += (sender, e) => { close.Stop(); typeof(ContextMenu).GetMethod("Hide", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(menu, null); };
+				menu.Popup += (sender, e) => { shown = true; close.Start(); };
+				Raise(grid, "OnMouseUp", new MouseEventArgs(MouseButtons.Right, 1, 40, 5, 0));
+				Assert.True(shown);
+
+				// A current kernel32 row with no bad row before a good one heads the list.
+				page = ShowReport(wizard, Program("/apps/good.exe", "Good App 2.0", "20", "2.0.0.0", "Yes", "0"),
+					Program(@"C:\Windows\System32\kernel32.dll", "Microsoft Windows Vista", "40", "6.0.6001", "Yes", "0"));
+				Assert.Equal(new[] { "Microsoft Windows Vista", "Good App 2.0" }, Column(page, "YourSoftware"));
+
+				// An OS section of an older report is one more row.
+				page = ShowReport(wizard, Program("/apps/good.exe", "Good App 2.0", "20", "2.0.0.0", "Yes", "0"), "</Executables><OS>Windows XP</OS><Executables>");
+				Assert.Equal(new[] { "Windows XP", "Good App 2.0" }, Column(page, "YourSoftware"));
 			});
 		}
 
@@ -312,6 +341,7 @@ namespace CYVETO.Diagnostics.Tests
 		{
 			string apps = NewFolder();
 			string framework = Put(apps, "fw/Cyveto.Framework.dll", "3.0.0.0", "CYVETO Framework");
+			string viewer = Put(apps, "vw/CVViewer.exe", "5.7.3.0", "CYVETO Viewer");
 			Machine();
 			string log = Path.Combine(Wizard.StartServer(), "UnrecognizedLog.xml");
 
@@ -319,10 +349,33 @@ namespace CYVETO.Diagnostics.Tests
 			Assert.Equal("Unrecognized", program.GetAttribute("latestVersion"));
 			Assert.Equal("true", program.GetAttribute("unrecognized"));
 			Assert.Equal("8", program.GetAttribute("group"));
-			// The mail host named in the code is not reachable here; the file is logged all the same.
-			for (int i = 0; i < 150 && !(File.Exists(log) && File.ReadAllText(log).Contains("<FilePath>" + framework + "</FilePath>")); i++)
+			// The mail host named in the code is not reachable here; each file is logged all the
+			// same, with its own values.
+			for (int i = 0; i < 150 && !(File.Exists(log) && File.ReadAllText(log).Contains("<FilePath>" + viewer + "</FilePath>")
+				&& File.ReadAllText(log).Contains("<FilePath>" + framework + "</FilePath>")); i++)
 				Thread.Sleep(100);
-			Assert.Contains("<FilePath>" + framework + "</FilePath>", File.ReadAllText(log));
+			XmlDocument logged = new XmlDocument();
+			logged.Load(log);
+			Assert.Equal(new[] { framework + "=CYVETO Framework", viewer + "=CYVETO Viewer" }, logged.DocumentElement.ChildNodes.Cast<XmlElement>()
+				.Select(entry => entry["FilePath"].InnerText + "=" + entry["ProductName"].InnerText).OrderBy(t => t));
+
+			// A service that fails to log the file leaves it unlogged and the program running.
+			File.Delete(log);
+			Directory.CreateDirectory(log);
+			StringWriter output = new StringWriter();
+			TextWriter oldOutput = Console.Out;
+			Console.SetOut(TextWriter.Synchronized(output));
+			try
+			{
+				Assert.Contains(framework, Scan(apps).Keys);
+				for (int i = 0; i < 150 && !output.ToString().Contains("Server was unable to process request"); i++)
+					Thread.Sleep(100);
+			}
+			finally
+			{
+				Console.SetOut(oldOutput);
+			}
+			Assert.Contains("Server was unable to process request", output.ToString());
 		}
 
 		private static string Version(string name, string id, string latest)
@@ -338,16 +391,20 @@ namespace CYVETO.Diagnostics.Tests
 			Put(apps, "a/Tool.exe", "1.0.0.0", "Tool");
 			string newer = Put(apps, "b/Tool.exe", "2.0.0.0", "Tool");
 			Put(apps, "c/Gone.exe", "1.0.0.0", "Gone Beta");
+			string old = Put(apps, "d/Old.exe", "1.0.0.0", "Old");
 			string plain = Path.Combine(apps, "Plain.dll");
 			File.WriteAllText(plain, "no version resource");
 			File.SetLastWriteTimeUtc(plain, new DateTime(2001, 2, 3, 4, 5, 6, DateTimeKind.Utc));
 			Machine();
 			File.WriteAllText(Versions.FileName, "<Executables version=\"1\"><File name=\"TOOL.EXE\">" + Version("2.0", "7", "Yes") + Version("1.0", "7", "No")
 				+ "</File><File name=\"GONE.EXE\">" + Version("1.0", "8", "Yes") + "<Exclude name=\"1.0\" productName=\"Beta\" pathContains=\"\" /></File>"
-				+ "<File name=\"PLAIN.DLL\">" + Version("2001-02-03", "9", "Yes") + "</File></Executables>");
+				+ "<File name=\"PLAIN.DLL\">" + Version("2001-02-03", "9", "Yes") + "</File>"
+				// The newer product's entry has no update link.
+				+ "<File name=\"OLD.EXE\">" + Version("1.0", "5", "No").Replace("latestProduct=\"Yes\"", "latestProduct=\"No\"")
+				+ Version("2.0", "6", "Yes").Replace(" update=\"u\"", "") + "</File></Executables>");
 
 			Dictionary<string, XmlElement> programs = Scan(apps);
-			Assert.Equal(new[] { newer, plain }, programs.Keys.OrderBy(p => p));
+			Assert.Equal(new[] { newer, old, plain }, programs.Keys.OrderBy(p => p));
 			Assert.Equal("7 2.0", programs[newer].GetAttribute("friendlyName"));
 			Assert.Equal("2001-02-03T04:05:06", programs[plain].GetAttribute("localVersion"));
 			Assert.Equal("9", programs[plain].GetAttribute("productID"));
@@ -381,6 +438,10 @@ namespace CYVETO.Diagnostics.Tests
 			Machine();
 
 			Assert.Equal(alerts, string.Join(" ", Scan(apps).Values.Select(p => p.GetAttribute("productID") + "=" + p.GetAttribute("alert")).OrderBy(a => a)));
+			// A second report of the same profiler counts the group anew.
+			Profiler profiler = new Profiler(Versions.FileName, Versions.InternalFileName);
+			profiler.GenerateReport(new ArrayList { apps });
+			Assert.Equal(alerts, string.Join(" ", Programs(profiler.GenerateReport(new ArrayList { apps })).Values.Select(p => p.GetAttribute("productID") + "=" + p.GetAttribute("alert")).OrderBy(a => a)));
 		}
 	}
 }

@@ -86,8 +86,10 @@ namespace CYVETO.Diagnostics.Tests
 				bool offThread = false;
 				page.dataVersionPictureBox.Invalidated += (sender, e) => offThread |= page.InvokeRequired;
 				Wizard.StartServer(ServerVersions(3));
-				typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.Instance | BindingFlags.NonPublic)
-					.Invoke(page.dataVersionLinkLabel, new object[] { new LinkLabelLinkClickedEventArgs(page.dataVersionLinkLabel.Links[0]) });
+				MethodInfo click = typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.Instance | BindingFlags.NonPublic);
+				click.Invoke(page.dataVersionLinkLabel, new object[] { new LinkLabelLinkClickedEventArgs(page.dataVersionLinkLabel.Links[0]) });
+				// A second click while that check runs leaves it to end.
+				click.Invoke(page.dataVersionLinkLabel, new object[] { new LinkLabelLinkClickedEventArgs(page.dataVersionLinkLabel.Links[0]) });
 				Assert.True(Ui.PumpUntil(() => page.dataVersionLinkLabel.Text == "Data Version 3" && Ui.WizardButton(wizard, "nextButton").Enabled));
 				Assert.Equal("Latest version information is available.", page.versionToolTip.GetToolTip(page.dataVersionPictureBox));
 				Assert.False(offThread);

@@ -1,7 +1,6 @@
 /*
- * Submit by e-mail, the finish page, the menus and error publishing (issue 6). The mail host is
- * the vendor's and is not reachable from the tests, so the delivery itself is not checked: the
- * tests check what the page does before it hands the message to the SMTP client.
+ * Submit by e-mail, the finish page, the menus and error publishing (issue 6). The mail hosts are
+ * the vendor's and are not reachable from the tests, so a send ends on the failure panel.
  */
 using System;
 using System.Collections.Generic;
@@ -29,7 +28,7 @@ namespace CYVETO.Diagnostics.Tests
 		}
 
 		[Fact]
-		public void SendingChecksTheAddressSavesItAndShowsTheSendingPageThenFinish()
+		public void SendingChecksTheAddressSavesItAndShowsTheSendingPageThenTheFailure()
 		{
 			Start();
 			Wizard.Run(wizard =>
@@ -54,11 +53,13 @@ namespace CYVETO.Diagnostics.Tests
 				}
 				Assert.Equal(2, shown.Count);
 				Assert.IsType<pageSubmitPageAction>(shown[0]);
-				Assert.Same(Startup.pageFinishPage, shown[1]);
+				Assert.Same(Startup.pageSubmitPage, shown[1]);
 				Assert.Equal("tester@example.com", SavedFrom());
 				Assert.Equal("tester@example.com", Context.emailFrom);
-				// A later Next on the page goes to Finish without sending again.
-				Assert.True(Startup.pageSubmitPage.sendNone.Checked);
+				// Neither host took the mail: the failure shows, and a later Next sends again.
+				Assert.True(Startup.pageSubmitPage.sendCYVETOFail.Visible);
+				Assert.False(Startup.pageSubmitPage.sendCYVETOSent.Visible);
+				Assert.False(Startup.pageSubmitPage.sendNone.Checked);
 			});
 		}
 

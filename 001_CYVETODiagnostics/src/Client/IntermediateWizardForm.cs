@@ -106,6 +106,7 @@ namespace CYVETO.Diagnostics.Client
             // Shown modally, so the wizard is blocked until the options dialog closes.
             OptionsForm options = new OptionsForm();
             options.ShowDialog();
+            options.Dispose();
         }
 
         private void menuFuncProvider_KnowledgeBaseRequest(object sender, EventArgs e)
@@ -122,6 +123,7 @@ namespace CYVETO.Diagnostics.Client
         {
             About aboutbox = new About();
             aboutbox.ShowDialog();
+            aboutbox.Dispose();
         }
 
         private static void menuFuncProvider_UserGuideRequest(object sender, EventArgs e)

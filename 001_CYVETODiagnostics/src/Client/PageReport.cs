@@ -114,6 +114,10 @@ namespace CYVETO.Diagnostics.Client
 		/// </summary>
 		private int LatestNeedUpgradeSoftwareCount;
 		/// <summary>
+		/// Set once Your Software has given up the adoption columns' width.
+		/// </summary>
+		private bool adoptionWidthTaken;
+		/// <summary>
 		/// False while the Load handler and QuickScan rebuild the grid, so reportGrid_Sorted does
 		/// not reapply the problem-only filter to half-built rows.
 		/// </summary>
@@ -869,7 +873,10 @@ namespace CYVETO.Diagnostics.Client
 			// Empty input leaves the table empty and returns before the counts, labels, status or
 			// upload button are touched.
 			if (reportXml.Length == 0)
+			{
+				this.reportGrid.ResumeLayout(true);
 				return; // no versions specified for the plugin framework
+			}
 			
 			// Malformed XML throws here, after the table has already been cleared.
 			doc.LoadXml(reportXml);
@@ -1465,6 +1472,12 @@ namespace CYVETO.Diagnostics.Client
 						dt.Rows[i]["RuntimeSortForOS"] = i;
 					}
 				}
+				// With no bad row directly before a good one, the OS row heads the list.
+				if(dt.Rows.Count == DSXCBros.Length)
+				{
+					dt.ImportRow(dtable.Rows[0]);
+					dt.Rows[dt.Rows.Count-1]["RuntimeSortForOS"] = -1;
+				}
 				// The DataView applies the key order; the table's own row order is unchanged.
 				System.Data.DataView dv = dt.DefaultView;
 				dv.Sort="RuntimeSortForOS ASC";
@@ -1778,6 +1791,7 @@ namespace CYVETO.Diagnostics.Client
 							{
 								break;
 							}
+							fileToBeUpgraded = new ProfilerFileToBeUpgraded();
 						}
 						string upgradeddetails;
 						if (fileToBeUpgraded.ProductName.Trim() != string.Empty )
@@ -1864,7 +1878,7 @@ namespace CYVETO.Diagnostics.Client
 			DataGridView.HitTestInfo test = this.reportGrid.HitTest(e.X,e.Y);
 			if (e.Button == MouseButtons.Right)
 			{
-				if(this.reportGrid.SelectedRows.Count == 1
+				if(this.reportGrid.SelectedRows.Count == 1 || test.RowIndex < 0
 					|| !this.reportGrid.SelectedRows.Contains(this.reportGrid.Rows[test.RowIndex]))
 				{
 					if(test.Type == DataGridViewHitTestType.Cell)
@@ -2393,7 +2407,7 @@ namespace CYVETO.Diagnostics.Client
                 }
                 // Unrecognized rows (Icon 3) have their Vote cleared; when isSetRowNumber is true
                 // it is reset to "Vote" further down.
-                if (System.Convert.ToInt32(reportGrid.Rows[rowIndex].Cells["Icon"].Value) == 3)
+                if (System.Convert.ToString(reportGrid.Rows[rowIndex].Cells["Icon"].Value) == "3")
                 {
                     reportGrid.Rows[rowIndex].Cells["Vote"].Value = null;
                 }
@@ -2439,16 +2453,17 @@ namespace CYVETO.Diagnostics.Client
                 }
             }
             // Columns are revealed once their data exists, and Your Software gives up the width
-            // they take, down to its MinimumWidth: the grid throws below it, and setRows runs again
-            // after every sort.
-            if (Startup.dsAdoption != null)
+            // they take once, down to its MinimumWidth: the grid throws below it, and setRows runs
+            // again after every sort.
+            if (Startup.dsAdoption != null && !this.adoptionWidthTaken)
             {
+                this.adoptionWidthTaken = true;
                 this.reportGrid.Columns["Adoption"].Visible = true;
                 this.reportGrid.Columns["AdoptionAll"].Visible = true;
                 this.reportGrid.Columns["YourSoftware"].Width = Math.Max(this.reportGrid.Columns["YourSoftware"].MinimumWidth, this.reportGrid.Columns["YourSoftware"].Width - reportGrid.Columns["Adoption"].Width);
             }
 
-            if (Startup.dsvotePercent != null)
+            if (Startup.dsvotePercent != null && !this.reportGrid.Columns["Vote"].Visible)
             {
                 this.reportGrid.Columns["VotePercentBar"].Visible = true;
                 this.reportGrid.Columns["Vote"].Visible = true;

@@ -370,19 +370,19 @@ namespace CYVETO.Diagnostics.Client
         /// <param name="iar"></param>
         private void ScanComplete(IAsyncResult iar)
         {
-            // Reset the title.
-            Startup.wizard.SetTitle = Application.ProductName + " " + new Version(Application.ProductVersion).ToString(2);
-
             ISynchronizeInvoke s = this;
             if (s.InvokeRequired)
             {
                 //Recall the function on the main UI thread.
                 AsyncCallback ucallback = new AsyncCallback(this.ScanComplete);
                 // The callback arrives on a pool thread, so the method re-runs itself on the UI
-                // thread with the same IAsyncResult.
+                // thread with the same IAsyncResult, after the progress updates queued before it.
                 s.BeginInvoke(ucallback, new object[] { iar });
                 return;
             }
+
+            // Reset the title.
+            Startup.wizard.SetTitle = Application.ProductName + " " + new Version(Application.ProductVersion).ToString(2);
 
             Profiler.GenerateReportDelegate del = (Profiler.GenerateReportDelegate)iar.AsyncState;
             // EndInvoke returns the report XML that GenerateReport built; an exception thrown
@@ -446,6 +446,8 @@ namespace CYVETO.Diagnostics.Client
         {
             // Keeps the UI responsive while it polls every 200 ms. Each pass calls PageScan_Load,
             // which starts the worker again only if it is idle and the data is not yet ready.
+            // Start is off meanwhile, so a second click can't start a second scan.
+            btnStart.Enabled = false;
             while (!_btnStartState)
             {
                 Application.DoEvents();
@@ -540,7 +542,8 @@ namespace CYVETO.Diagnostics.Client
             // still busy.
             if (!(_btnStartState) && backgroundWorker1.IsBusy == false)
             {
-                // initiate the worker event by do work
+                // initiate the worker event by do work, once however often the page loads
+                backgroundWorker1.DoWork -= new DoWorkEventHandler(backgroundWorker1_DoWork);
                 backgroundWorker1.DoWork += new DoWorkEventHandler(backgroundWorker1_DoWork);
 
                 // show wait cursor
@@ -576,9 +579,9 @@ namespace CYVETO.Diagnostics.Client
             Application.DoEvents();
 
             string strSettingFile = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\CYVETO\CYVETO Diagnostics\Settings.xml";
-            // The setting is the number of one-second open attempts made per call. If it is 0, the
-            // loop below never runs, so the call returns false even when the file exists.
-            int iDownloadingWaitingTime = Convert.ToInt32(Settings.Default.VersionsFileWaitingTime);
+            // The setting is the number of one-second open attempts made per call; at least one is
+            // made, so a setting of 0 still finds a file that is in place.
+            int iDownloadingWaitingTime = Math.Max(1, Convert.ToInt32(Settings.Default.VersionsFileWaitingTime));
 
             // Setting file does not exist, VersionsFileWaitingTime = 0
             // CYVETOWebVersions.xml is not yet in place
@@ -591,9 +594,9 @@ namespace CYVETO.Diagnostics.Client
 
             for (int i = 0; i < iDownloadingWaitingTime; i++)
             {
-                // Show the waiting info
-                Startup.wizard.SetTitle = statusProgress.Value.ToString() + "% "
-                            + Application.ProductName + " " + new Version(Application.ProductVersion).ToString(2);
+                // Show the waiting info, on the page's thread: this runs on the worker.
+                if (this.InvokeRequired == true)
+                    this.Invoke(new MethodInvoker(ResetTitle));
                 Application.DoEvents();
 
                 // Check if the file is in place

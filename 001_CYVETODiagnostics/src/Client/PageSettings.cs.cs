@@ -165,6 +165,7 @@ namespace CYVETO.Diagnostics.Client
             this.locations.Sorted = true;
             this.locations.TabIndex = 3;
             this.locations.SelectedIndexChanged += new System.EventHandler(this.locations_SelectedIndexChanged);
+            this.locations.ItemCheck += new System.Windows.Forms.ItemCheckEventHandler(this.locations_ItemCheck);
             // 
             // useCustomSettings
             // 
@@ -797,8 +798,9 @@ namespace CYVETO.Diagnostics.Client
 
         private void locations_ItemCheck(object sender, ItemCheckEventArgs e)
         {
-            //Whether the Next Button should enabled ?
-            setNextButtonEnabledProperty();
+            //Whether the Next Button should enabled ? Judged once the tick has changed.
+            if (this.IsHandleCreated)
+                this.BeginInvoke(new MethodInvoker(setNextButtonEnabledProperty));
         }
 
 		private void btnSkipFolders_Click(object sender, System.EventArgs e)

@@ -161,7 +161,7 @@ namespace CYVETO.Diagnostics.Client
       // 
       // sendCYVETOSent
       // 
-      this.sendCYVETOSent.Controls.Add(this.sendCYVETOFail);
+      this.sendCYVETOSettings.Controls.Add(this.sendCYVETOFail);
       this.sendCYVETOSent.Controls.Add(this.pictureBox3);
       this.sendCYVETOSent.Location = new System.Drawing.Point(88, 62);
       this.sendCYVETOSent.Name = "sendCYVETOSent";
@@ -171,10 +171,10 @@ namespace CYVETO.Diagnostics.Client
       // 
       // sendCYVETOFail
       // 
-      this.sendCYVETOFail.Controls.Add(this.lblReportSubmitted);
+      this.sendCYVETOSent.Controls.Add(this.lblReportSubmitted);
       this.sendCYVETOFail.Controls.Add(this.lblReportError);
       this.sendCYVETOFail.Controls.Add(this.pictureBox4);
-      this.sendCYVETOFail.Location = new System.Drawing.Point(0, 7);
+      this.sendCYVETOFail.Location = new System.Drawing.Point(88, 69);
       this.sendCYVETOFail.Name = "sendCYVETOFail";
       this.sendCYVETOFail.Size = new System.Drawing.Size(240, 32);
       this.sendCYVETOFail.TabIndex = 4;
@@ -446,10 +446,11 @@ namespace CYVETO.Diagnostics.Client
             message.Bcc.Add(Context.emailBCC);
           }
 
+          sendCYVETOFail.Visible = false;
           try
           {
             client.SendCompleted += new SendCompletedEventHandler(SendCompletedCallback);
-            client.SendAsync(message, mailStatus);
+            client.Send(message);
             sendCYVETOSent.Visible = true;
             // Switching to the do-not-send option makes a later Next go straight to the finish
             // page instead of sending again.
@@ -461,10 +462,10 @@ namespace CYVETO.Diagnostics.Client
           {
             try
             {
-              // Reached only if queuing on the first host throws; the same message is queued
+              // Reached only if sending through the first host fails; the same message is sent
               // through the second host.
               client.Host = "mailrelay.example";
-              client.SendAsync(message, mailStatus);
+              client.Send(message);
               sendCYVETOSent.Visible = true;
               sendNone.Checked = true;
               e.TargetPage = Startup.pageFinishPage;
@@ -475,9 +476,10 @@ namespace CYVETO.Diagnostics.Client
               sendCYVETOSent.Visible = false;
               // Keeps the user on this page with the failure panel set visible.
               e.TargetPage = Startup.pageSubmitPage;
-              client.SendAsyncCancel();
             }
           }
+          message.Dispose();
+          client.Dispose();
         }
       }
       else

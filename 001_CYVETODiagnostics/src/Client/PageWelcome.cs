@@ -375,7 +375,9 @@ namespace CYVETO.Diagnostics.Client
 		private void dataVersionLinkLabel_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
 		{
 			// Next is switched off first so the user cannot advance while the check and any
-			// refresh it starts are still running.
+			// refresh it starts are still running; a click during a refresh leaves that one to end.
+			if (this.bgwUpdate.IsBusy)
+				return;
 			this.NextButtonState.Enabled = false;
 			this.GetVersionsXML();
 		}
@@ -483,8 +485,10 @@ namespace CYVETO.Diagnostics.Client
 				return;
 			}
 
-			// If the settings file still does not exist after the refresh, Next stays disabled and
-			// the user can retry through the data-version link.
+			// A refresh that failed is told; if the settings file still does not exist after the
+			// refresh, Next stays disabled and the user can retry through the data-version link.
+			if (e.Error != null)
+				ClientCommon.WarningMessageBox(e.Error.Message);
 			if (File.Exists(this.filenameSettings))
 			{
 				this.NextButtonState.Enabled = true;

@@ -203,6 +203,7 @@ namespace CYVETO.Diagnostics.Client
 			#region Initialize variables
 			string result = string.Empty;
 			this.xmlReport = new XmlDocument();
+			this.products = null;
 			this.filesRecognized = 0;
 			this.highLevelDirectoryCount = 0;
 			this.highLevelDirectoriesProcessed = 0;
@@ -799,7 +800,7 @@ namespace CYVETO.Diagnostics.Client
 									tmpFile.ProductName = tmpNode.Attributes["productName"].Value;
 									tmpFile.Alert_MayBeNull = tmpNode.Attributes["latestProduct"].InnerText;
 									tmpFile.FriendlyName_MayBeNull = tmpNode.InnerText;
-									tmpFile.Update_MayBeNull = tmpNode.Attributes["update"].InnerText;
+									tmpFile.Update_MayBeNull = tmpNode.Attributes["update"] != null ? tmpNode.Attributes["update"].InnerText : "";
 									tmpFile.LocalVersion = tmpNode.Attributes["name"].InnerText.Replace(",",".");
 									break;
 								}
@@ -954,8 +955,8 @@ namespace CYVETO.Diagnostics.Client
 
 		/// <summary>
 		/// Sends the mail first and then writes the web-service log. A mail the host does not take
-		/// is left unsent and the log is still written, and an unreachable service leaves the file
-		/// unlogged: an exception leaving this thread would end the program.
+		/// is left unsent and the log is still written, and an unreachable or failing service leaves the
+		/// file unlogged: an exception leaving this thread would end the program.
 		/// </summary>
 		private void SendUnrecognized()
 		{
@@ -982,12 +983,13 @@ namespace CYVETO.Diagnostics.Client
 			}
 			catch(System.Web.Services.Protocols.SoapException se)
 			{
-				throw se;
+				Console.WriteLine(se.Message);
 			}
 		}
 		private void SendNow()
 		{
-			new Thread(new ThreadStart(SendUnrecognized)).Start();
+			// The thread sends from a copy, so the next file's values can't replace this file's.
+			new Thread(new ThreadStart(((Profiler)this.MemberwiseClone()).SendUnrecognized)).Start();
 		}
 		#endregion
 
