@@ -1,8 +1,9 @@
 /*
  * Implements the wizard page that either skips the scan report or emails it to support. On Next it
  * checks the sender address, saves it, shows a wait page, builds a message from the shared Context
- * values (sender, recipients, subject, active report) and queues it with SmtpClient.SendAsync. If
- * queuing throws, it retries on a second host, then routes to the finish page. Back and Cancel
+ * values (sender, recipients, subject, active report) and sends it with SmtpClient.Send. If sending
+ * fails, it retries on a second host; it routes to the finish page once a host took the mail, and
+ * otherwise stays on this page with the failure shown. Back and Cancel
  * hand control to Startup. Load prefills the address from configuration when Startup holds a
  * contact id other than -1 or 0. Navigation is chosen by setting TargetPage on the wizard event
  * arguments.
@@ -53,8 +54,7 @@ namespace CYVETO.Diagnostics.Client
 
     public static bool mailSent = false;
     /// <summary>
-    /// Static, so every instance shares it; it is passed to SendAsync as the user state and comes
-    /// back in SendCompletedCallback.
+    /// Static, so every instance shares it.
     /// </summary>
     public static string mailStatus = string.Empty;
 
