@@ -53,10 +53,6 @@ namespace CYVETO.Diagnostics.Client
     private Label lblEmail;
 
     public static bool mailSent = false;
-    /// <summary>
-    /// Static, so every instance shares it.
-    /// </summary>
-    public static string mailStatus = string.Empty;
 
     public PageSubmit()
     {
@@ -449,7 +445,6 @@ namespace CYVETO.Diagnostics.Client
           sendCYVETOFail.Visible = false;
           try
           {
-            client.SendCompleted += new SendCompletedEventHandler(SendCompletedCallback);
             client.Send(message);
             sendCYVETOSent.Visible = true;
             // Switching to the do-not-send option makes a later Next go straight to the finish
@@ -488,11 +483,6 @@ namespace CYVETO.Diagnostics.Client
         sendCYVETOFail.Visible = false;
         e.TargetPage = Startup.pageFinishPage;
       }
-    }
-
-    public static void SendCompletedCallback(object sender, AsyncCompletedEventArgs e)
-    {
-      string token = (string)e.UserState;
     }
 
     private bool ValidateInput()
