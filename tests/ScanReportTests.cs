@@ -437,11 +437,11 @@ namespace CYVETO.Diagnostics.Tests
 				Put(apps, file.Split('=')[0], file.Split('=')[1], "CYVETO");
 			Machine();
 
-			Assert.Equal(alerts, string.Join(" ", Scan(apps).Values.Select(p => p.GetAttribute("productID") + "=" + p.GetAttribute("alert")).OrderBy(a => a)));
-			// A second report of the same profiler counts the group anew.
 			Profiler profiler = new Profiler(Versions.FileName, Versions.InternalFileName);
-			profiler.GenerateReport(new ArrayList { apps });
-			Assert.Equal(alerts, string.Join(" ", Programs(profiler.GenerateReport(new ArrayList { apps })).Values.Select(p => p.GetAttribute("productID") + "=" + p.GetAttribute("alert")).OrderBy(a => a)));
+			Func<string, string> alertsOf = xml => string.Join(" ", Programs(xml).Values.Select(p => p.GetAttribute("productID") + "=" + p.GetAttribute("alert")).OrderBy(a => a));
+			Assert.Equal(alerts, alertsOf(profiler.GenerateReport(new ArrayList { apps })));
+			// A second report of the same profiler counts the group anew.
+			Assert.Equal(alerts, alertsOf(profiler.GenerateReport(new ArrayList { apps })));
 		}
 	}
 }
