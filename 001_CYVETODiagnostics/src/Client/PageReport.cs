@@ -887,7 +887,7 @@ namespace CYVETO.Diagnostics.Client
 			LatestSoftwareCount = 0;
 			LatestNeedUpgradeSoftwareCount = 0;
          
-			// Step 3 - clear the alUpgrade list - ready to be populated
+			// Clear the alUpgrade list - ready to be populated
 			Startup.alUpgrade.Clear();
          
 			// Each child of the last top-level node is one section: Executables adds a row per
@@ -921,16 +921,16 @@ namespace CYVETO.Diagnostics.Client
 								}
 
 								string latest = software.Attributes[PageReport.XML_ATTRIBUTE_LATEST].InnerText;                   
-								string appUpgrade = software.Attributes["update"].InnerText;
+								string appUpgrade = software.Attributes[PageReport.XML_ATTRIBUTE_UPDATE].InnerText;
 								// The unrecognized attribute counts by its presence alone,
 								// whatever its value.
 								bool blnUnrec = software.Attributes[PageReport.XML_ATTRIBUTE_UNRECOGNIZED] != null;
 								bool islatest = software.Attributes[PageReport.XML_ATTRIBUTE_LATEST].InnerText == "Yes";
 								string localFile = software.Attributes[PageReport.XML_ATTRIBUTE_PATH].InnerText;
 								string alertValue = "0";
-								if(software.Attributes["alert"] != null)
+								if(software.Attributes[PageReport.XML_ATTRIBUTE_ALERT] != null)
 								{
-									alertValue = software.Attributes["alert"].InnerText;
+									alertValue = software.Attributes[PageReport.XML_ATTRIBUTE_ALERT].InnerText;
 								}                 
 
 								// A blank friendly name falls back to the file name without
@@ -1081,7 +1081,6 @@ namespace CYVETO.Diagnostics.Client
 
 						ListViewItem liMdac = new ListViewItem(strM_issueText, intM_imageIndex);                  
 						int intMdac_imageIndex = System.Convert.ToInt32(PageReport.WarningImageIndex.ImageOk); 
-						ListViewItem subMdac = new ListViewItem("",intMdac_imageIndex);
 						int rownumber_MDAC = 0;
 						string latestinfo = "";
 					
@@ -1132,18 +1131,17 @@ namespace CYVETO.Diagnostics.Client
 					case "OS":
 						installed++;						
 						// For Operating System sub items...
-						string subResultsMDAC = node.InnerText;
-						string outMdac = System.Environment.OSVersion.Version.ToString();
-						ListViewItem subMdac0 = new ListViewItem("");                  
+						string osName = node.InnerText;
+						string currentOsVersion = System.Environment.OSVersion.Version.ToString();
 						int rownumber_os = 0;                  
 						ReportDataSet.DataTable1Row dr_os = dataTable.NewDataTable1Row();
 						dr_os.Alert = "0";
 						dr_os.Row_Number = rownumber_os.ToString();
-						dr_os.Software = subResultsMDAC;
+						dr_os.Software = osName;
 						dr_os.Your_Version = node.InnerText;
-						dr_os.Latest_Version = outMdac;
+						dr_os.Latest_Version = currentOsVersion;
 						dr_os.Update_URL = "http://update.microsoft.com/microsoftupdate/";
-						if (outMdac == "Yes" || outMdac=="Unrecognized")
+						if (currentOsVersion == "Yes" || currentOsVersion=="Unrecognized")
 						{
 							LatestSoftwareCount++;						
 						}
@@ -1320,8 +1318,7 @@ namespace CYVETO.Diagnostics.Client
 		/// </summary>
 		private void reportGrid_CellMouseMove(object sender, DataGridViewCellMouseEventArgs e)
 		{	
-			ListViewItem item = new ListViewItem("");
-			item = (ListViewItem)reportGrid.Rows[e.RowIndex].DataBoundItem;
+			ListViewItem item = (ListViewItem)reportGrid.Rows[e.RowIndex].DataBoundItem;
 			if(item == null)
 			{
 				myToolTip.Active = false;
@@ -1370,7 +1367,7 @@ namespace CYVETO.Diagnostics.Client
 			{
 				this.doubleSort(false);
 			}
-			if(e.ColumnIndex!=1)
+			if(e.ColumnIndex!=PageReport.COL_ROW_NUMBER_INDEX)
 			{
 				setRows();
 			}
@@ -1385,22 +1382,22 @@ namespace CYVETO.Diagnostics.Client
 		/// </summary>
 		public void doubleSort(bool init)
 		{
-			bool passed;
+			bool descending;
 			if(init)
 			{
-				passed = false;
+				descending = false;
 			}
 			else
 			{
-				passed = false;
+				descending = false;
 				// An ascending glyph means the last sort was ascending, so this one runs
 				// descending.
 				if (this.reportGrid.Columns[0].HeaderCell.SortGlyphDirection == SortOrder.Ascending)
 				{
-					passed = true;
+					descending = true;
 				}
 			}
-			DataRow[] DSXCBros = null;
+			DataRow[] sortedRows = null;
 			System.Data.DataTable dtable = null;
 			// After a kernel32 sort the grid holds a DataView, otherwise a DataTable; both lead
 			// back to the table to sort.
@@ -1431,23 +1428,23 @@ namespace CYVETO.Diagnostics.Client
 				   strFilter = "ProductID <> " +dtable.Rows[0]["ProductID"].ToString();
 				}
 
-				if(!passed)
+				if(!descending)
 				{
 					// Icon is text, so "1" sorts before "2" before "3"; ties sort by Software.
-					DSXCBros = dtable.Select(strFilter,"Icon asc,Software asc");
+					sortedRows = dtable.Select(strFilter,"Icon asc,Software asc");
 				}
 				else
 				{
-					DSXCBros = dtable.Select(strFilter,"Icon desc,Software asc");
+					sortedRows = dtable.Select(strFilter,"Icon desc,Software asc");
 				}
-				System.Data.DataTable dt=new System.Data.DataTable();
+				System.Data.DataTable dt;
 				// Clone copies only the schema, and ImportRow then copies each sorted row. Every
 				// row starts with key 5000, and rows given a position below sort ahead of those
 				// left at that key.
 				dt = dtable.Clone();
-				for (int i = 0; i < DSXCBros.Length; i++)
+				for (int i = 0; i < sortedRows.Length; i++)
 				{
-					dt.ImportRow(DSXCBros[i]);	
+					dt.ImportRow(sortedRows[i]);	
 					dt.Rows[i]["RuntimeSortForOS"] = 5000;
 				}
 			if(kernel32Issue)
@@ -1473,7 +1470,7 @@ namespace CYVETO.Diagnostics.Client
 					}
 				}
 				// With no bad row directly before a good one, the OS row heads the list.
-				if(dt.Rows.Count == DSXCBros.Length)
+				if(dt.Rows.Count == sortedRows.Length)
 				{
 					dt.ImportRow(dtable.Rows[0]);
 					dt.Rows[dt.Rows.Count-1]["RuntimeSortForOS"] = -1;
@@ -1489,7 +1486,7 @@ namespace CYVETO.Diagnostics.Client
 				this.reportGrid.DataSource = dt;
 			}
             // The glyph records the direction for the next toggle.
-            if (passed)
+            if (descending)
             {
                 this.reportGrid.Columns[0].HeaderCell.SortGlyphDirection = SortOrder.Descending;
             }
@@ -1772,15 +1769,15 @@ namespace CYVETO.Diagnostics.Client
 			{
 				if( this.reportGrid.Rows[e.RowIndex].Cells[e.ColumnIndex].OwningColumn.Name == PageReport.COL_LOCATION)
 				{			
-						DataGridViewCell athiscell =this.reportGrid.Rows[e.RowIndex].Cells[e.ColumnIndex];
+						DataGridViewCell cell =this.reportGrid.Rows[e.RowIndex].Cells[e.ColumnIndex];
 				
-							athiscell.ToolTipText = "Double click to open the folder";
+							cell.ToolTipText = "Double click to open the folder";
 				}
 				else if (this.reportGrid.Rows[e.RowIndex].Cells[e.ColumnIndex].OwningColumn.Name == PageReport.COL_ALERT)
 				{
                     
-					DataGridViewCell athiscell = this.reportGrid.Rows[e.RowIndex].Cells[e.ColumnIndex];
-					if (athiscell.Value.ToString().Equals("1"))
+					DataGridViewCell cell = this.reportGrid.Rows[e.RowIndex].Cells[e.ColumnIndex];
+					if (cell.Value.ToString().Equals("1"))
 					{		
 						string prodID = System.Convert.ToString(reportGrid.Rows[e.RowIndex].Cells["ProductID"].Value);
 						ProfilerFileToBeUpgraded fileToBeUpgraded = new ProfilerFileToBeUpgraded();
@@ -1802,17 +1799,15 @@ namespace CYVETO.Diagnostics.Client
 								upgradeddetails = string.Format(	"A new product is now available for this software !"+"{0}"+" Click the 'Upgrade' link to get more details...", Environment.NewLine);
 						}
 						
-						athiscell.ToolTipText = upgradeddetails;
+						cell.ToolTipText = upgradeddetails;
 					}
-					if (athiscell.Value.ToString().Equals("2"))
+					if (cell.Value.ToString().Equals("2"))
 					{
-						string warningdetail = "You have multiple versions of this software installed on your computer.";
-						athiscell.ToolTipText = warningdetail;
+						cell.ToolTipText = "You have multiple versions of this software installed on your computer.";
 					}
-					if (athiscell.Value.ToString().Equals("3"))
+					if (cell.Value.ToString().Equals("3"))
 					{
-						string warningrevert = "You have multiple versions of this software installed on your computer.";
-						athiscell.ToolTipText = warningrevert;
+						cell.ToolTipText = "You have multiple versions of this software installed on your computer.";
 					}
 				}
 				else if(this.reportGrid.Rows[e.RowIndex].Cells[e.ColumnIndex].OwningColumn.HeaderText == PageReport.COL_NEXT_CAPTION )
@@ -1912,7 +1907,7 @@ namespace CYVETO.Diagnostics.Client
 			// LastReport.xml must exist in the folder of Versions.FileName; ProductsFilter above
 			// has already collapsed duplicate product ids in it.
 			doc.Load(lastreportfile);
-			XmlNode ExecNode = doc.SelectSingleNode("//Environment/Executables");
+			XmlNode ExecNode = doc.SelectSingleNode(PageReport.XML_PATH_EXECUTABLE_PROGRAM_ROOT);
 			XmlNode appNode = ExecNode.FirstChild;
 			XmlNode temp;
 			XmlTextReader xr = new XmlTextReader(versionxmlfile);
@@ -1925,7 +1920,7 @@ namespace CYVETO.Diagnostics.Client
 			xr.Close();
 			for (; appNode != null; appNode = temp)
 			{
-				string path = appNode.Attributes[PageReport.XML_ATTRIBUTE_PATH].Value.ToString();
+				string path = appNode.Attributes[PageReport.XML_ATTRIBUTE_PATH].Value;
 				// The next sibling is captured before the node may be removed, because a removed
 				// node has no sibling to continue from.
 				temp = appNode.NextSibling;
@@ -1937,7 +1932,7 @@ namespace CYVETO.Diagnostics.Client
 				else 
 				{
 					string productID = appNode.Attributes[PageReport.XML_ATTRIBUTE_PRODUCT_ID].Value;
-					string yourversion = p.ReturnVersion(appNode.Attributes[PageReport.XML_ATTRIBUTE_LOCAL].Value.ToString(), productID);
+					string yourversion = p.ReturnVersion(appNode.Attributes[PageReport.XML_ATTRIBUTE_LOCAL].Value, productID);
 					ProfilerFile file = new ProfilerFile(path);
 					// Versions are compared as System.Version, so both normalized strings must be
 					// dotted numbers. A file at 1.3 replaces a stored 1.2, while an older file on
@@ -2036,15 +2031,15 @@ namespace CYVETO.Diagnostics.Client
 
 			for (int i = 0; i < ReportRootNode.ChildNodes.Count; i++)
 			{
-				string iProdID = ReportRootNode.ChildNodes[i].Attributes[PageReport.XML_ATTRIBUTE_PRODUCT_ID].Value.ToString();
-				string iVer = this.ReturnVersion(ReportRootNode.ChildNodes[i].Attributes[PageReport.XML_ATTRIBUTE_LOCAL].Value.ToString(),iProdID);
+				string iProdID = ReportRootNode.ChildNodes[i].Attributes[PageReport.XML_ATTRIBUTE_PRODUCT_ID].Value;
+				string iVer = this.ReturnVersion(ReportRootNode.ChildNodes[i].Attributes[PageReport.XML_ATTRIBUTE_LOCAL].Value,iProdID);
 				
 				for (int j = i + 1; j < ReportRootNode.ChildNodes.Count; j++)
 				{
-					if (iProdID == ReportRootNode.ChildNodes[j].Attributes[PageReport.XML_ATTRIBUTE_PRODUCT_ID].Value.ToString())
+					if (iProdID == ReportRootNode.ChildNodes[j].Attributes[PageReport.XML_ATTRIBUTE_PRODUCT_ID].Value)
 					{
 						System.Version v1 = new System.Version(iVer);
-						System.Version v2 = new Version(this.ReturnVersion(ReportRootNode.ChildNodes[j].Attributes[PageReport.XML_ATTRIBUTE_LOCAL].Value.ToString(),iProdID));
+						System.Version v2 = new Version(this.ReturnVersion(ReportRootNode.ChildNodes[j].Attributes[PageReport.XML_ATTRIBUTE_LOCAL].Value,iProdID));
 
 						if (v1 > v2)
 						{
@@ -2066,7 +2061,7 @@ namespace CYVETO.Diagnostics.Client
 							ReportRootNode.ChildNodes[i].Attributes[PageReport.XML_ATTRIBUTE_LATEST].Value = ReportRootNode.ChildNodes[j].Attributes[PageReport.XML_ATTRIBUTE_LATEST].Value;
 							ReportRootNode.ChildNodes[i].Attributes[PageReport.XML_ATTRIBUTE_ALERT].Value = ReportRootNode.ChildNodes[j].Attributes[PageReport.XML_ATTRIBUTE_ALERT].Value;
 							ReportRootNode.ChildNodes[i].Attributes[PageReport.XML_ATTRIBUTE_UPDATE].Value = ReportRootNode.ChildNodes[j].Attributes[PageReport.XML_ATTRIBUTE_UPDATE].Value;
-                            iVer = this.ReturnVersion(ReportRootNode.ChildNodes[j].Attributes[PageReport.XML_ATTRIBUTE_LOCAL].Value.ToString(),iProdID);
+                            iVer = this.ReturnVersion(ReportRootNode.ChildNodes[j].Attributes[PageReport.XML_ATTRIBUTE_LOCAL].Value,iProdID);
 							//remove older
 							ReportRootNode.RemoveChild(ReportRootNode.ChildNodes[j]);
 							j--;
@@ -2113,8 +2108,8 @@ namespace CYVETO.Diagnostics.Client
 			else
 			{
 				LoginForm frmLogin = new LoginForm(false);
-				DialogResult dinner = frmLogin.ShowDialog();
-				if (dinner == DialogResult.OK)
+				DialogResult loginResult = frmLogin.ShowDialog();
+				if (loginResult == DialogResult.OK)
 				{
 					Startup.IsLoggedIn = true;
 					this.UploadReport(true);
@@ -2378,7 +2373,7 @@ namespace CYVETO.Diagnostics.Client
         {
             int rowIndex = 0;
             // Happy values at or below Configuration.AdoptionRed are drawn in red.
-            double AdoptionRed = System.Convert.ToDouble(Configuration.AdoptionRed.ToString());
+            double AdoptionRed = System.Convert.ToDouble(Configuration.AdoptionRed);
             int i = 1;
 
             foreach (DataGridViewRow row in reportGrid.Rows)
@@ -2392,15 +2387,15 @@ namespace CYVETO.Diagnostics.Client
                         dsAdoption_PrdID = row.Cells["ProductID"].Value.ToString();
                         if (dsAdoption_PrdID2 == dsAdoption_PrdID)
                         {
-                            double Percent = System.Convert.ToDouble(Startup.dsAdoption.Tables[0].Rows[adoptindex]["Count"].ToString());
-                            double HealthPercent = System.Convert.ToDouble(Startup.dsAdoption.Tables[0].Rows[adoptindex]["HealthCount"].ToString());
-                            double PercentAll = System.Convert.ToDouble(Startup.dsAdoption.Tables[0].Compute("Sum([Count])", "GroupID = '" + Startup.dsAdoption.Tables[0].Rows[adoptindex]["GroupID"].ToString().Replace("'", "''") + "'"));
-                            double HealthPercentAll = System.Convert.ToDouble(Startup.dsAdoption.Tables[0].Compute("Sum([HealthCount])", "GroupID = '" + Startup.dsAdoption.Tables[0].Rows[adoptindex]["GroupID"].ToString().Replace("'", "''") + "'"));
+                            double count = System.Convert.ToDouble(Startup.dsAdoption.Tables[0].Rows[adoptindex]["Count"].ToString());
+                            double healthCount = System.Convert.ToDouble(Startup.dsAdoption.Tables[0].Rows[adoptindex]["HealthCount"].ToString());
+                            double groupCount = System.Convert.ToDouble(Startup.dsAdoption.Tables[0].Compute("Sum([Count])", "GroupID = '" + Startup.dsAdoption.Tables[0].Rows[adoptindex]["GroupID"].ToString().Replace("'", "''") + "'"));
+                            double groupHealthCount = System.Convert.ToDouble(Startup.dsAdoption.Tables[0].Compute("Sum([HealthCount])", "GroupID = '" + Startup.dsAdoption.Tables[0].Rows[adoptindex]["GroupID"].ToString().Replace("'", "''") + "'"));
 
-                            row.Cells["Adoption"].Value = ((HealthPercent / Percent) > 0.01 ? (HealthPercent / Percent) : 0.01);
-                            row.Cells["Adoption"].ToolTipText = HealthPercent.ToString() + " of " + Percent.ToString() + " have installed \n" + Startup.dsAdoption.Tables[0].Rows[adoptindex]["ProductName"].ToString();
-                            row.Cells["AdoptionAll"].Value = ((HealthPercentAll / PercentAll) > 0.2 ? (HealthPercentAll / PercentAll) : 0.2);
-                            row.Cells["AdoptionAll"].ToolTipText = HealthPercentAll.ToString() + " of " + PercentAll.ToString() + " have installed the latest version of this product";
+                            row.Cells["Adoption"].Value = ((healthCount / count) > 0.01 ? (healthCount / count) : 0.01);
+                            row.Cells["Adoption"].ToolTipText = healthCount.ToString() + " of " + count.ToString() + " have installed \n" + Startup.dsAdoption.Tables[0].Rows[adoptindex]["ProductName"].ToString();
+                            row.Cells["AdoptionAll"].Value = ((groupHealthCount / groupCount) > 0.2 ? (groupHealthCount / groupCount) : 0.2);
+                            row.Cells["AdoptionAll"].ToolTipText = groupHealthCount.ToString() + " of " + groupCount.ToString() + " have installed the latest version of this product";
                             break;
                         }
                     }
@@ -2420,7 +2415,7 @@ namespace CYVETO.Diagnostics.Client
                     string dsvotePercent_PrdID = row.Cells["ProductID"].Value.ToString();
                     // Vote data is matched on product id and the normalized version, so the same
                     // product at another version gets no figure.
-                    string dsvotePercent_Version = ReturnVersion(row.Cells["YourVersion"].Value.ToString(), dsvotePercent_PrdID.ToString());
+                    string dsvotePercent_Version = ReturnVersion(row.Cells["YourVersion"].Value.ToString(), dsvotePercent_PrdID);
                     for (int votepercent_index = 0; votepercent_index < Startup.dsvotePercent.Tables[0].Rows.Count; votepercent_index++)
                     {
                         string dsvotePercent_PrID = Startup.dsvotePercent.Tables[0].Rows[votepercent_index]["ProductID"].ToString();
@@ -2444,7 +2439,7 @@ namespace CYVETO.Diagnostics.Client
                 // Row numbers follow display order, so this runs after every sort.
                 if (isSetRowNumber)
                 {
-                    row.Cells[1].Value = i;
+                    row.Cells[PageReport.COL_ROW_NUMBER_INDEX].Value = i;
                     if (row.Cells["Vote"].Value == null)
                     {
                         row.Cells["Vote"].Value = "Vote";
