@@ -31,7 +31,7 @@ namespace CYVETO.Diagnostics {
 	private string m_unrecognized = null;
 	private System.Diagnostics.FileVersionInfo m_fileVersionInfo = null;
 	private string m_localVersionForReport = null; 
-	private string m_localversion = null; 
+	private string m_localVersionWebService = null; 
 	private string m_prodID = null; 
 	private string m_prodName = null; 
 	private ProfilerFile m_latestProd = null;
@@ -154,7 +154,7 @@ namespace CYVETO.Diagnostics {
 				
 			if (FileVersionInfoObject.FileVersion != null)
 			{
-				FileVersion = FileVersionInfoObject.FileVersion.ToString();
+				FileVersion = FileVersionInfoObject.FileVersion;
 			}
 
 			// An empty FileVersion string is treated like a missing one and falls through to the
@@ -193,8 +193,8 @@ namespace CYVETO.Diagnostics {
 	/// over LocalVersion for the localVersion attribute.
 	/// </summary>
 	public string LocalVersionWebService_MayBeNull {
-		get { return this.m_localversion; }
-		set { this.m_localversion = value; }
+		get { return this.m_localVersionWebService; }
+		set { this.m_localVersionWebService = value; }
 	}
 	
 	public string LocalName {

@@ -344,10 +344,10 @@ namespace CYVETO.Diagnostics.Client
             // Fractions in 0–1 are scaled and truncated to a percent, e.g. 0.375 gives 37 and a
             // title starting "37% completed - ". A fraction of exactly zero leaves the title as it
             // was, and any value outside the range pins the bar at 100.
-            if (state.PercentageComplete >= 0.0M && state.PercentageComplete <= 1.0M)
+            if (state.FractionComplete >= 0.0M && state.FractionComplete <= 1.0M)
             {
-                statusProgress.Value = (int)(state.PercentageComplete * 100);
-                if (state.PercentageComplete != 0.0M)
+                statusProgress.Value = (int)(state.FractionComplete * 100);
+                if (state.FractionComplete != 0.0M)
                 {
                     Startup.wizard.SetTitle = statusProgress.Value.ToString() + "% completed - " +
                             Application.ProductName + " " + new Version(Application.ProductVersion).ToString(2);

@@ -106,7 +106,7 @@ namespace CYVETO.Diagnostics.Client
 		public delegate void UIStatusUpdateDelegate(ProfilerState state);
 
 		// Private delegates for hooking into processing events
-		private UIStatusUpdateDelegate t;
+		private UIStatusUpdateDelegate uiStatusUpdate;
 
 		#region RegEx
 		private Regex groupRegex = new Regex("group=\"(\\w+)\"");
@@ -174,19 +174,19 @@ namespace CYVETO.Diagnostics.Client
 			{
 				XmlNodeList elements;
 				string[] tmplist;
-				int a;
+				int count;
 				this.versions = new XmlDocument();
 				this.versions.Load(this.versionFilePath);
 
 				elements = this.versions.GetElementsByTagName("File");
 				tmplist = new string[elements.Count];
-				a = 0;
+				count = 0;
 				foreach(XmlNode node in elements)
 				{
-					tmplist[a++] = node.Attributes["name"].InnerText.ToUpper();
+					tmplist[count++] = node.Attributes["name"].InnerText.ToUpper();
 				}
-				filenameList = new string[a];
-				Array.Copy(tmplist, filenameList, a);
+				filenameList = new string[count];
+				Array.Copy(tmplist, filenameList, count);
 
 				return true;
 			}
@@ -271,22 +271,22 @@ namespace CYVETO.Diagnostics.Client
 
 					XmlDocument xmlFormat = new XmlDocument();
 					xmlFormat.LoadXml(result);
-					string prodIVal,lastProdDetectedVal;
-					string productIDSearch;
+					string alertValue,lastProdDetectedVal;
+					string groupFilter;
 					int counter;
 					DataRow[] foundRows;
 					// Each Program must carry group, alert and latestVersion attributes. Programs
 					// whose group has no tally row keep their alert unchanged.
 					foreach(XmlNode xNode in xmlFormat.SelectNodes("//Program"))
 					{
-						productIDSearch = "Group = '" + xNode.Attributes["group"].Value + "'";
-						foundRows = products.Select(productIDSearch);
+						groupFilter = "Group = '" + xNode.Attributes["group"].Value + "'";
+						foundRows = products.Select(groupFilter);
 
 						if(foundRows != null && foundRows.Length!=0)
 						{
 							if(int.TryParse(foundRows[0]["Counter"].ToString(), out counter))
 							{
-								// prodIVal is the alert value written with the node;
+								// alertValue is the alert value written with the node;
 								// lastProdDetectedVal is "Yes" once any file of the group was
 								// flagged. The result is 3 for latest with several products and a
 								// flagged one, and 2 for not latest with several products.
@@ -294,7 +294,7 @@ namespace CYVETO.Diagnostics.Client
 								// group flag is "No" (not latest), else 0. For example,
 								// latestVersion "Yes", Counter 1, alert "No" and flag "No" gives
 								// "1".
-								prodIVal = xNode.Attributes["alert"].Value;
+								alertValue = xNode.Attributes["alert"].Value;
 								lastProdDetectedVal = (string)foundRows[0]["LastProdDetected"];
 
 								//Check if not Latest Version and more than one product is detected
@@ -309,7 +309,7 @@ namespace CYVETO.Diagnostics.Client
 										}
 										else
 										{
-											if(prodIVal.Equals("No") && lastProdDetectedVal.Equals("No"))
+											if(alertValue.Equals("No") && lastProdDetectedVal.Equals("No"))
 												xNode.Attributes["alert"].Value = "1";
 											else
 												xNode.Attributes["alert"].Value = "0";
@@ -317,7 +317,7 @@ namespace CYVETO.Diagnostics.Client
 									}
 									else
 									{
-										if(prodIVal.Equals("No") && lastProdDetectedVal.Equals("No"))
+										if(alertValue.Equals("No") && lastProdDetectedVal.Equals("No"))
 											xNode.Attributes["alert"].Value = "1";
 										else
 											xNode.Attributes["alert"].Value = "0";
@@ -367,9 +367,7 @@ namespace CYVETO.Diagnostics.Client
 			stream.Position = 0;
 
 			StreamReader reader = new StreamReader(stream);
-			string formattedXml = reader.ReadToEnd();
-
-			return formattedXml;
+			return reader.ReadToEnd();
 		}
 
 		public string ReturnVersion(string version, string prodID)
@@ -408,7 +406,7 @@ namespace CYVETO.Diagnostics.Client
 			XmlNode nameNode = report.CreateElement("Name");
 			nameNode.InnerText = System.Environment.MachineName;
 
-			string ip = Dns.GetHostByName(Dns.GetHostName().ToString()).AddressList[0].ToString();
+			string ip = Dns.GetHostByName(Dns.GetHostName()).AddressList[0].ToString();
 			XmlNode ipNode = report.CreateElement("IP");
 			ipNode.InnerText = ip;
 
@@ -527,10 +525,9 @@ namespace CYVETO.Diagnostics.Client
 			// 	false if otherwise
 			bool result = false;
 
-			string strTmp;
-			strTmp = System.IO.Path.GetFileName(childFile).ToUpper(); // extract the filename from the full path
-			foreach(string tmp in filenameList)
-				if(tmp == strTmp)
+			string fileName = System.IO.Path.GetFileName(childFile).ToUpper(); // extract the filename from the full path
+			foreach(string listedName in filenameList)
+				if(listedName == fileName)
 				{
 					result = true;
 					break;
@@ -563,7 +560,7 @@ namespace CYVETO.Diagnostics.Client
 				return;
 
 
-			// STEP 2: Filter out undesired folders..........
+			// Filter out undesired folders
 			string settingsFile = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\CYVETO\\CYVETO Diagnostics\\Settings.xml";
 			// The settings file is reread for every directory. Each active Location that exists on
 			// disk is reduced to its text after the first backslash, so "C:\Temp\Old" skips any
@@ -572,19 +569,19 @@ namespace CYVETO.Diagnostics.Client
 			if(System.IO.File.Exists(settingsFile))
 			{
 				AppSettingsReader reader = new AppSettingsReader();
-				XmlDocument xx = new XmlDocument();
-				xx.Load(settingsFile);
-				foreach(XmlNode node in xx.LastChild.ChildNodes)
+				XmlDocument settingsDocument = new XmlDocument();
+				settingsDocument.Load(settingsFile);
+				foreach(XmlNode node in settingsDocument.LastChild.ChildNodes)
 				{
 					switch(node.Name)
 					{
 						case "SkipLocations":
 						{
 							string[] folders;
-							int a;
+							int folderCount;
 							
 							folders = new string[node.ChildNodes.Count];
-							a=0;
+							folderCount=0;
 							foreach(XmlNode node2 in node.ChildNodes)
 							{
 								if(node2.Name == "Location")
@@ -593,13 +590,13 @@ namespace CYVETO.Diagnostics.Client
 									{
 										if(Directory.Exists(node2.InnerText))
 										{
-											folders[a] = node2.InnerText.Substring(node2.InnerText.IndexOf("\\")+1);
-											a++;
+											folders[folderCount] = node2.InnerText.Substring(node2.InnerText.IndexOf("\\")+1);
+											folderCount++;
 										}
 									}
 								}
 							}
-							for(int i=0; i<a; i++)
+							for(int i=0; i<folderCount; i++)
 							{
 								if((dir.ToLower().IndexOf(folders[i].ToLower() + "\\")>=0))
 								{
@@ -726,8 +723,7 @@ namespace CYVETO.Diagnostics.Client
 		{
 			versionString = versionString.Replace(",",".");
 			string[] subs = versionString.Split('.');
-			string myVersion = subs[0] + "." + subs[1];
-			return decimal.Parse(myVersion, System.Globalization.CultureInfo.InvariantCulture);
+			return decimal.Parse(subs[0] + "." + subs[1], System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		/// <summary>
@@ -739,10 +735,9 @@ namespace CYVETO.Diagnostics.Client
 			string vString;
 			vs = vs.Replace(" ", ""); //trim
 			vString = vs.Trim().Replace(",", ".");
-			int dotIndex =-1;
-			dotIndex = vString.IndexOf(" ");
-			if(dotIndex > 0)
-				vString = vString.Substring(0, dotIndex);
+			int spaceIndex = vString.IndexOf(" ");
+			if(spaceIndex > 0)
+				vString = vString.Substring(0, spaceIndex);
 			return vString;
 		}
 
@@ -1138,8 +1133,8 @@ namespace CYVETO.Diagnostics.Client
 					this.products = new DataTable();
 					// Add columns to DataTable
 					// Add FileName
-					DataColumn productid = new DataColumn("FileName");
-					productid.DataType=System.Type.GetType("System.String");
+					DataColumn fileNameColumn = new DataColumn("FileName");
+					fileNameColumn.DataType=System.Type.GetType("System.String");
 					// Add counter
 					DataColumn counter = new DataColumn("Counter");
 					counter.DataType = System.Type.GetType("System.Int32");
@@ -1150,7 +1145,7 @@ namespace CYVETO.Diagnostics.Client
 					DataColumn groupCol = new DataColumn("Group");
 					groupCol.DataType = System.Type.GetType("System.String");
 
-					products.Columns.Add(productid);
+					products.Columns.Add(fileNameColumn);
 					products.Columns.Add(counter);
 					products.Columns.Add(lastProdDetected);
 					products.Columns.Add(groupCol);
@@ -1206,30 +1201,30 @@ namespace CYVETO.Diagnostics.Client
 			[MethodImplAttribute(MethodImplOptions.Synchronized)]
 			add
 			{
-				this.t += value;
+				this.uiStatusUpdate += value;
 			}
 			[MethodImplAttribute(MethodImplOptions.Synchronized)]
 			remove
 			{
-				this.t -= value;
+				this.uiStatusUpdate -= value;
 			}
 		}
 
 		/// <summary>
-		/// PercentageComplete is a fraction from 0 to 1, not a percentage. For example, 5 of 20
+		/// FractionComplete runs from 0 to 1. For example, 5 of 20
 		/// directories gives 0.25, and it stays 0 until countDirectory has found something.
 		/// </summary>
 		private void updateUI()
 		{
-			if(this.t != null)
+			if(this.uiStatusUpdate != null)
 			{
 				ProfilerState state;
-				state.PercentageComplete = ((this.highLevelDirectoryCount != 0) ? ((decimal)this.highLevelDirectoriesProcessed / (decimal)this.highLevelDirectoryCount) : 0);
+				state.FractionComplete = ((this.highLevelDirectoryCount != 0) ? ((decimal)this.highLevelDirectoriesProcessed / (decimal)this.highLevelDirectoryCount) : 0);
 				state.CurrentDirectory = this.currentDirectory;
 				state.FilesRecognized = this.filesRecognized;
 				state.TimeRunning = DateTime.Now.Subtract(this.timeStarted);
 
-				this.t(state);
+				this.uiStatusUpdate(state);
 			}
 		}
 
@@ -1237,17 +1232,17 @@ namespace CYVETO.Diagnostics.Client
 		/// Sends explicit values for the preparation stages, before any directory counts or file
 		/// totals mean anything.
 		/// </summary>
-		private void updateUI(decimal percentageComplete, string currentDirectory, int filesRecognized)
+		private void updateUI(decimal fractionComplete, string currentDirectory, int filesRecognized)
 		{
-			if(this.t != null)
+			if(this.uiStatusUpdate != null)
 			{
 				ProfilerState state;
-				state.PercentageComplete = percentageComplete;
+				state.FractionComplete = fractionComplete;
 				state.CurrentDirectory = currentDirectory;
 				state.FilesRecognized = filesRecognized;
 				state.TimeRunning = DateTime.Now.Subtract(this.timeStarted);
 
-				this.t(state);
+				this.uiStatusUpdate(state);
 			}
 		}
 		#endregion

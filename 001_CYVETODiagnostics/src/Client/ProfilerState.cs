@@ -11,7 +11,7 @@ namespace CYVETO.Diagnostics.Client
 		/// <summary>
 		/// Fraction of the top-level directories done, from 0 to 1.
 		/// </summary>
-		public decimal PercentageComplete;
+		public decimal FractionComplete;
 		public string CurrentDirectory;
 		public int FilesRecognized;
 		public TimeSpan TimeRunning;

@@ -44,8 +44,7 @@ namespace CYVETO.Diagnostics.Data {
 					{
 						if (prodName == fileGroup.ChildNodes[i].InnerText)
 						{
-							string prodID = fileGroup.ChildNodes[i].Attributes["productID"].InnerText;
-							return prodID;
+							return fileGroup.ChildNodes[i].Attributes["productID"].InnerText;
 						}
 					}
 				}
@@ -61,8 +60,7 @@ namespace CYVETO.Diagnostics.Data {
 					// group's second child.
 					if (prodName.Contains(fileGroup.ChildNodes[0].InnerText))
 					{
-						string prodID = fileGroup.ChildNodes[1].InnerText;
-						return prodID;
+						return fileGroup.ChildNodes[1].InnerText;
 					}
 				}
 			}
