@@ -30,7 +30,7 @@ namespace CYVETO.Diagnostics.Client
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(OptionsForm));
             this.mainTabControl = new System.Windows.Forms.TabControl();
-            this.GerneralTabPage = new System.Windows.Forms.TabPage();
+            this.GeneralTabPage = new System.Windows.Forms.TabPage();
             this.panel4 = new System.Windows.Forms.Panel();
             this.chkShowName = new System.Windows.Forms.CheckBox();
             this.label4 = new System.Windows.Forms.Label();
@@ -58,7 +58,7 @@ namespace CYVETO.Diagnostics.Client
             this.PictureBox7 = new System.Windows.Forms.PictureBox();
             this.dataEntryControl1 = new CYVETO.Framework.WindowsUI.DataEntryControl();
             this.mainTabControl.SuspendLayout();
-            this.GerneralTabPage.SuspendLayout();
+            this.GeneralTabPage.SuspendLayout();
             this.panel4.SuspendLayout();
             this.panel1.SuspendLayout();
             this.SkipFoldersTabPage.SuspendLayout();
@@ -75,7 +75,7 @@ namespace CYVETO.Diagnostics.Client
             this.mainTabControl.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
             | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
-            this.mainTabControl.Controls.Add(this.GerneralTabPage);
+            this.mainTabControl.Controls.Add(this.GeneralTabPage);
             this.mainTabControl.Controls.Add(this.SkipFoldersTabPage);
             this.mainTabControl.Location = new System.Drawing.Point(8, 3);
             this.mainTabControl.Name = "mainTabControl";
@@ -83,17 +83,17 @@ namespace CYVETO.Diagnostics.Client
             this.mainTabControl.Size = new System.Drawing.Size(621, 457);
             this.mainTabControl.TabIndex = 0;
             // 
-            // GerneralTabPage
+            // GeneralTabPage
             // 
-            this.GerneralTabPage.Controls.Add(this.panel4);
-            this.GerneralTabPage.Controls.Add(this.panel1);
-            this.GerneralTabPage.Location = new System.Drawing.Point(4, 22);
-            this.GerneralTabPage.Name = "GerneralTabPage";
-            this.GerneralTabPage.Padding = new System.Windows.Forms.Padding(3);
-            this.GerneralTabPage.Size = new System.Drawing.Size(613, 431);
-            this.GerneralTabPage.TabIndex = 0;
-            this.GerneralTabPage.Text = "General";
-            this.GerneralTabPage.UseVisualStyleBackColor = true;
+            this.GeneralTabPage.Controls.Add(this.panel4);
+            this.GeneralTabPage.Controls.Add(this.panel1);
+            this.GeneralTabPage.Location = new System.Drawing.Point(4, 22);
+            this.GeneralTabPage.Name = "GeneralTabPage";
+            this.GeneralTabPage.Padding = new System.Windows.Forms.Padding(3);
+            this.GeneralTabPage.Size = new System.Drawing.Size(613, 431);
+            this.GeneralTabPage.TabIndex = 0;
+            this.GeneralTabPage.Text = "General";
+            this.GeneralTabPage.UseVisualStyleBackColor = true;
             // 
             // panel4
             // 
@@ -420,7 +420,7 @@ namespace CYVETO.Diagnostics.Client
             this.TransparencyKey = System.Drawing.Color.Red;
             this.Load += new System.EventHandler(this.OptionsForm_Load);
             this.mainTabControl.ResumeLayout(false);
-            this.GerneralTabPage.ResumeLayout(false);
+            this.GeneralTabPage.ResumeLayout(false);
             this.panel4.ResumeLayout(false);
             this.panel4.PerformLayout();
             this.panel1.ResumeLayout(false);
@@ -445,7 +445,7 @@ namespace CYVETO.Diagnostics.Client
         internal System.Windows.Forms.Label Label24;
         internal System.Windows.Forms.PictureBox PictureBox22;
         internal CYVETO.Framework.WindowsUI.DataEntryControl dataEntryControl1;
-        private System.Windows.Forms.TabPage GerneralTabPage;
+        private System.Windows.Forms.TabPage GeneralTabPage;
         internal System.Windows.Forms.TabControl mainTabControl;
         private System.Windows.Forms.Panel locationsSettingsPanel;
         private System.Windows.Forms.CheckBox enableAll;

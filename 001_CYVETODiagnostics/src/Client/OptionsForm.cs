@@ -105,12 +105,12 @@ namespace CYVETO.Diagnostics.Client
         {
             try
             {
-                XmlDocument XMLDocument = new XmlDocument();
+                XmlDocument xmlDoc = new XmlDocument();
                 // With no resolver, the load does not fetch external DTDs or entities named in the
                 // file.
-                XMLDocument.XmlResolver = null;
-                XMLDocument.Load(ClientCommon.SettingsFilePath);
-                XmlNodeList folderPaths = XMLDocument.SelectNodes("/Settings/SkipLocations/Location");
+                xmlDoc.XmlResolver = null;
+                xmlDoc.Load(ClientCommon.SettingsFilePath);
+                XmlNodeList folderPaths = xmlDoc.SelectNodes("/Settings/SkipLocations/Location");
                 // Clearing first means a second call, such as after Reset, replaces the rows
                 // instead of appending to them.
                 dt.Clear();
@@ -129,8 +129,8 @@ namespace CYVETO.Diagnostics.Client
                 // Runs after the grid is bound because FoldersSetAll reads the grid's cells, not
                 // dt.
                 enableAll.CheckState = FoldersSetAll();
-                chkUsageLog.Checked = (XMLDocument.SelectSingleNode("/Settings/AutoSendInfo").Attributes["value"].Value == "true" ? true : false);
-                chkShowName.Checked = (XMLDocument.SelectSingleNode("/Settings/ShowNameOnVote").Attributes["value"].Value == "true" ? true : false);
+                chkUsageLog.Checked = (xmlDoc.SelectSingleNode("/Settings/AutoSendInfo").Attributes["value"].Value == "true" ? true : false);
+                chkShowName.Checked = (xmlDoc.SelectSingleNode("/Settings/ShowNameOnVote").Attributes["value"].Value == "true" ? true : false);
             }
             catch (FileLoadException)
             {
@@ -162,32 +162,32 @@ namespace CYVETO.Diagnostics.Client
         {
             try
             {
-                XmlDocument XMLDocument = new XmlDocument();
-                XMLDocument.XmlResolver = null;
-                XMLDocument.Load(ClientCommon.SettingsFilePath);
-                XmlNode UpdateSkipLocationsNode = XMLDocument.SelectSingleNode("/Settings/SkipLocations");
+                XmlDocument xmlDoc = new XmlDocument();
+                xmlDoc.XmlResolver = null;
+                xmlDoc.Load(ClientCommon.SettingsFilePath);
+                XmlNode UpdateSkipLocationsNode = xmlDoc.SelectSingleNode("/Settings/SkipLocations");
                 // RemoveAll drops every child and attribute of SkipLocations, so the loop below
                 // rebuilds the full list from dt.
                 UpdateSkipLocationsNode.RemoveAll();
                 XmlNode node;
-                XmlAttribute xa, xa2;
+                XmlAttribute activeAttr, descriptionAttr;
                 foreach (DataRow dr in dt.Rows)
                 {
-                    node = XMLDocument.CreateNode(System.Xml.XmlNodeType.Element, "Location", null);
+                    node = xmlDoc.CreateNode(System.Xml.XmlNodeType.Element, "Location", null);
                     node.InnerText = dr["folderpath"].ToString();
-                    xa = XMLDocument.CreateAttribute("active");
+                    activeAttr = xmlDoc.CreateAttribute("active");
                     // Boolean.ToString gives "True" or "False"; lowering it produces the exact
                     // "true" that GetSetting tests for.
-                    xa.Value = Convert.ToBoolean(dr["enabled"]).ToString().ToLower();
-                    xa2 = XMLDocument.CreateAttribute("description");
-                    xa2.Value = dr["description"].ToString();
-                    node.Attributes.Append(xa);
-                    node.Attributes.Append(xa2);
+                    activeAttr.Value = Convert.ToBoolean(dr["enabled"]).ToString().ToLower();
+                    descriptionAttr = xmlDoc.CreateAttribute("description");
+                    descriptionAttr.Value = dr["description"].ToString();
+                    node.Attributes.Append(activeAttr);
+                    node.Attributes.Append(descriptionAttr);
                     UpdateSkipLocationsNode.AppendChild(node);
                 }
-                XMLDocument.SelectSingleNode("/Settings/AutoSendInfo").Attributes["value"].Value = chkUsageLog.Checked.ToString().ToLower();
-                XMLDocument.SelectSingleNode("/Settings/ShowNameOnVote").Attributes["value"].Value = chkShowName.Checked.ToString().ToLower();
-                XMLDocument.Save(ClientCommon.SettingsFilePath);
+                xmlDoc.SelectSingleNode("/Settings/AutoSendInfo").Attributes["value"].Value = chkUsageLog.Checked.ToString().ToLower();
+                xmlDoc.SelectSingleNode("/Settings/ShowNameOnVote").Attributes["value"].Value = chkShowName.Checked.ToString().ToLower();
+                xmlDoc.Save(ClientCommon.SettingsFilePath);
             }
             catch (UnauthorizedAccessException)
             {
@@ -223,14 +223,14 @@ namespace CYVETO.Diagnostics.Client
         /// <param name="e">Event arguments.</param>
         private void btnBrowse_Click(object sender, EventArgs e)
         {
-            FolderBrowserDialog FolderBrowserDialog = new FolderBrowserDialog();
+            FolderBrowserDialog browseDialog = new FolderBrowserDialog();
 
-            FolderBrowserDialog.ShowNewFolderButton = false;
-            FolderBrowserDialog.Description = "&Select a folder to skip scan";
+            browseDialog.ShowNewFolderButton = false;
+            browseDialog.Description = "&Select a folder to skip scan";
 
-            if (FolderBrowserDialog.ShowDialog() == DialogResult.OK)
+            if (browseDialog.ShowDialog() == DialogResult.OK)
             {
-                this.txtLocationEdit.Text = FolderBrowserDialog.SelectedPath;
+                this.txtLocationEdit.Text = browseDialog.SelectedPath;
             }
         }
 
@@ -336,38 +336,38 @@ namespace CYVETO.Diagnostics.Client
 
         /// <summary>
         /// Returns Checked when no row is false, Unchecked when no row is true, and Indeterminate
-        /// when rows are mixed or the list is empty. Example: rows true, true, false give count1 =
-        /// 2 and count2 = 1, so no branch applies and the result stays Indeterminate.
+        /// when rows are mixed or the list is empty. Example: rows true, true, false give trueCount =
+        /// 2 and falseCount = 1, so no branch applies and the result stays Indeterminate.
         /// </summary>
         private CheckState FoldersSetAll()
         {
             CheckState cs = CheckState.Indeterminate;
-            int count1 = 0;
-            int count2 = 0;
+            int trueCount = 0;
+            int falseCount = 0;
             // The loop runs over dt but indexes the grid, so it relies on the grid having one row
             // for each row in dt.
             for (int i = 0; i < dt.Rows.Count; i++)
             {
                 if (SkipFolderGrid.Rows[i].Cells[0].Value.ToString().ToLower() == "true")
                 {
-                    count1++;
+                    trueCount++;
                 }
                 if (SkipFolderGrid.Rows[i].Cells[0].Value.ToString().ToLower() == "false")
                 {
-                    count2++;
+                    falseCount++;
                 }
             }
-            if (count1 == 0)
+            if (trueCount == 0)
             {
                 cs = CheckState.Unchecked;
             }
-            if (count2 == 0)
+            if (falseCount == 0)
             {
                 cs = CheckState.Checked;
             }
             // Checked last so an empty list, which passes both earlier tests, ends as
             // Indeterminate rather than Checked.
-            if (count1 == 0 && count2 == 0)
+            if (trueCount == 0 && falseCount == 0)
             {
                 cs = CheckState.Indeterminate;
             }

@@ -513,16 +513,16 @@ namespace CYVETO.Diagnostics.Client
         private string GetSkipDefault(string filepath)
         {
             StreamReader reader = new StreamReader(filepath);
-            string inifile = reader.ReadToEnd();
+            string fileText = reader.ReadToEnd();
 
-            int startpos = inifile.IndexOf("<SkipLocations>");
-            int endpos = inifile.IndexOf("</SkipLocations>");
+            int startpos = fileText.IndexOf("<SkipLocations>");
+            int endpos = fileText.IndexOf("</SkipLocations>");
             int size = endpos - startpos;
 
             string data = "	";
             if (startpos >= 0)
             {
-                data = data + inifile.Substring(startpos, size);
+                data = data + fileText.Substring(startpos, size);
                 
             }
             else
@@ -719,11 +719,11 @@ namespace CYVETO.Diagnostics.Client
                 }
 
                 data = data + "Folders:";
-                foreach (string func in Context.directories)
+                foreach (string folder in Context.directories)
                 {
-                    if (Directory.Exists(func))
+                    if (Directory.Exists(folder))
                     {
-                        data = data + "\r\n\t" + func;
+                        data = data + "\r\n\t" + folder;
                     }
                 }
 
@@ -748,7 +748,7 @@ namespace CYVETO.Diagnostics.Client
                         case "SkipLocations":
 
                             //skip directories
-                            int x = 0;
+                            int activeCount = 0;
                             // The first pass counts active Location entries so that the heading is
                             // written only when at least one exists. The second pass also requires
                             // the folder to exist before listing it.
@@ -756,10 +756,10 @@ namespace CYVETO.Diagnostics.Client
                             {
                                 if ((o.Name == "Location") && (o.Attributes["active"].Value == "true"))
                                 {
-                                    x++;
+                                    activeCount++;
                                 }
                             }
-                            if (x > 0)
+                            if (activeCount > 0)
                             {
                                 data += "\r\n\r\nSkip Folders:";
                                 foreach (XmlNode o in n.ChildNodes)
@@ -779,9 +779,9 @@ namespace CYVETO.Diagnostics.Client
                 data += "\r\n\r\nFiles:";
                 // Each file pattern returned by Versions.Filters goes on its own tab-indented line
                 // under the Files heading.
-                foreach (string func in Versions.Filters(Versions.XmlDocumentObject))
+                foreach (string filter in Versions.Filters(Versions.XmlDocumentObject))
                 {
-                    data = data + "\r\n\t" + func;
+                    data = data + "\r\n\t" + filter;
                 }
 
                 // store info for next page
