@@ -23,10 +23,10 @@ namespace CYVETO.Diagnostics.Client
             // ID of the creating thread. If these threads are different, it returns true.
             if (this.InvokeRequired)
             {
-                SetTextCallback thisParam = new SetTextCallback(SetText);
+                SetTextCallback callback = new SetTextCallback(SetText);
                 // Invoke blocks the caller until the UI thread has run SetText again, where
                 // InvokeRequired is false and the title is set directly.
-                this.Invoke(thisParam, new object[] { text });
+                this.Invoke(callback, new object[] { text });
             }
             else
             {

@@ -203,7 +203,7 @@ namespace CYVETO.Diagnostics.Client
 
 		private void PageOpen_BackClicked(object sender, FuelAdvance.Components.Windows.Wizards.WizardButtonClickedEventArgs e)
 		{
-			e.TargetPage = (FuelAdvance.Components.Windows.Wizards.WizardPage)Startup.pageUpdatePage;
+			e.TargetPage = Startup.pageUpdatePage;
 		}
 		private void PageOpen_CancelClicked(object sender, System.ComponentModel.CancelEventArgs e)
 		{

@@ -325,7 +325,7 @@ namespace CYVETO.Diagnostics.Client
             AsyncCallback ucallback = new AsyncCallback(this.ScanComplete);
             // The delegate itself is passed as the state object so ScanComplete can recover it and
             // call EndInvoke with the matching IAsyncResult.
-            IAsyncResult profResult = tmpDelegate.BeginInvoke(dirs, ucallback, tmpDelegate);
+            tmpDelegate.BeginInvoke(dirs, ucallback, tmpDelegate);
         }
 
         private void profiler_UIStatusUpdate(ProfilerState state)
@@ -581,7 +581,7 @@ namespace CYVETO.Diagnostics.Client
             string strSettingFile = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\CYVETO\CYVETO Diagnostics\Settings.xml";
             // The setting is the number of one-second open attempts made per call; at least one is
             // made, so a setting of 0 still finds a file that is in place.
-            int iDownloadingWaitingTime = Math.Max(1, Convert.ToInt32(Settings.Default.VersionsFileWaitingTime));
+            int iDownloadingWaitingTime = Math.Max(1, Settings.Default.VersionsFileWaitingTime);
 
             // Setting file does not exist, VersionsFileWaitingTime = 0
             // CYVETOWebVersions.xml is not yet in place

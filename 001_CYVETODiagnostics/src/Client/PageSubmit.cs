@@ -404,9 +404,9 @@ namespace CYVETO.Diagnostics.Client
       // straight to the finish page.
       if (sendCYVETO.Checked)
       {
-        // ValidateInput returns false when the address passes, so this block runs only for a valid
+        // IsInputInvalid returns false when the address passes, so this block runs only for a valid
         // address.
-        if (!ValidateInput())
+        if (!IsInputInvalid())
         {
           // Reads the text box of the Startup page instance, not necessarily this one, and stores
           // it in the shared Context for the message and for the saved settings.
@@ -485,15 +485,13 @@ namespace CYVETO.Diagnostics.Client
       }
     }
 
-    private bool ValidateInput()
+    private bool IsInputInvalid()
     {
       // Requires word characters, dots or hyphens before the @, then dotted labels or a bracketed
       // three-part numeric prefix, ending in 2–4 letters or 1–3 digits.
       if (Regex.IsMatch(sendCYVETOFrom.Text, @"^([\w-\.]+)@((\[[0-9]{1,3}\.[0-9]{1,3}\.[0-9]{1,3}\.)|(([\w-]+\.)+))([a-zA-Z]{2,4}|[0-9]{1,3})(\]?)$"))
       {
         mErrorProvider.SetError(sendCYVETOFrom, "");
-        // Returns false for a valid address and true for an invalid one, which is why the caller
-        // negates it.
         return false;
       }
       mErrorProvider.SetError(sendCYVETOFrom, "Please enter a valid email address before submitting your report.");

@@ -3,7 +3,7 @@
  * refreshed. On load, and again when the data-version link is clicked, GetVersionsXML asks
  * GetVersionsLatest whether the file is current. If it is not, bgwUpdate runs
  * Startup.UpdateDataVersion in the background, and its completion handler enables Next once the
- * settings file exists. Otherwise Next is enabled at once and the version is shown.
+ * versions file exists. Otherwise Next is enabled at once and the version is shown.
  */
 using System;
 using System.Drawing;
@@ -36,7 +36,7 @@ namespace CYVETO.Diagnostics.Client
 		/// Full path of Versions.xml under the user's roaming application-data folder; whether it
 		/// exists after the background refresh decides if Next is enabled.
 		/// </summary>
-		private string filenameSettings =
+		private string filenameVersions =
 			Environment.GetFolderPath (Environment.SpecialFolder.ApplicationData) +
 			@"\CYVETO\CYVETO Diagnostics\Versions.xml";
 		private Label lblfresh;
@@ -485,11 +485,11 @@ namespace CYVETO.Diagnostics.Client
 				return;
 			}
 
-			// A refresh that failed is told; if the settings file still does not exist after the
+			// A refresh that failed is told; if the versions file still does not exist after the
 			// refresh, Next stays disabled and the user can retry through the data-version link.
 			if (e.Error != null)
 				ClientCommon.WarningMessageBox(e.Error.Message);
-			if (File.Exists(this.filenameSettings))
+			if (File.Exists(this.filenameVersions))
 			{
 				this.NextButtonState.Enabled = true;
 			}

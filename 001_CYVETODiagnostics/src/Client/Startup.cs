@@ -86,8 +86,7 @@ namespace CYVETO.Diagnostics.Client
 		{
             // The whole process runs at below-normal priority, so other applications keep
             // precedence for CPU time.
-            Process thisProcess = Process.GetCurrentProcess();
-			thisProcess.PriorityClass = ProcessPriorityClass.BelowNormal;
+            Process.GetCurrentProcess().PriorityClass = ProcessPriorityClass.BelowNormal;
             
             // Both handlers are hooked before any form exists, so exceptions on the UI thread and
             // on other threads reach the exception manager.
@@ -136,8 +135,7 @@ namespace CYVETO.Diagnostics.Client
 
 			#region Set wizard properties
 
-			System.Text.RegularExpressions.Regex r = new Regex( @"^\d+\.\d+" );
-			pageWelcome.versionLinkLabel.Text = "Product Version " + r.Match(Application.ProductVersion).Value;
+			pageWelcome.versionLinkLabel.Text = "Product Version " + new Regex( @"^\d+\.\d+" ).Match(Application.ProductVersion).Value;
 			// Placeholder until updater_StatusUpdate replaces it with the reported data version.
 			pageWelcome.dataVersionLinkLabel.Text = "Data Version Unknown";
 
@@ -173,11 +171,11 @@ namespace CYVETO.Diagnostics.Client
 
 			#region Initialization
 			
-			// BeginInvoke runs BeginGet on a pool thread, and EndInvoke waits only until BeginGet
+			// BeginInvoke runs BeginGetVotePercent on a pool thread, and EndInvoke waits only until it
 			// has started its own thread. The fetch therefore continues while the wizard opens,
 			// and dsvotePercent may still be the initial empty DataSet, null or the result when
 			// pages read it.
-			StartGetVotePercent startGetVotePercent = new StartGetVotePercent( BeginGet );
+			StartGetVotePercent startGetVotePercent = new StartGetVotePercent( BeginGetVotePercent );
 			IAsyncResult resultVotePercent = startGetVotePercent.BeginInvoke(null,null);
 			startGetVotePercent.EndInvoke(resultVotePercent);
 
@@ -213,7 +211,7 @@ namespace CYVETO.Diagnostics.Client
 
 		}
 
-		private static void BeginGet()
+		private static void BeginGetVotePercent()
 		{
 			Thread thread = new Thread(new ThreadStart(GetVotePercent));
 			thread.IsBackground = true;
@@ -285,10 +283,10 @@ namespace CYVETO.Diagnostics.Client
 		/// </summary>
 		public static void GetAutoLoginStatus(){
 			
-			bool isAutoLogin = Convert.ToBoolean(Configuration.IsAutoLogin.ToString());
+			bool isAutoLogin = Convert.ToBoolean(Configuration.IsAutoLogin);
 			if ( isAutoLogin )
 			{
-				CYVETOContactID = Convert.ToInt32(Configuration.ContactID.ToString());
+				CYVETOContactID = Convert.ToInt32(Configuration.ContactID);
 				CYVETOContactName = Configuration.ContactName.ToString();
 			}
 		}
@@ -427,8 +425,7 @@ namespace CYVETO.Diagnostics.Client
 		{
 			string messageBoxText = String.Format("Are you sure you want to exit {0}?", Application.ProductName);
 			string messageBoxTitle = Application.ProductName + " " + new Version(Application.ProductVersion).ToString(2);
-			DialogResult response;
-			response = MessageBox.Show(messageBoxText,messageBoxTitle,MessageBoxButtons.YesNo,MessageBoxIcon.Exclamation);
+			DialogResult response = MessageBox.Show(messageBoxText,messageBoxTitle,MessageBoxButtons.YesNo,MessageBoxIcon.Exclamation);
 			if (response == DialogResult.Yes) 
 			{
 				Application.Exit();

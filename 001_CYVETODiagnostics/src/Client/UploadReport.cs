@@ -52,17 +52,17 @@ namespace CYVETO.Diagnostics.Client
 
 			upload.EndInvoke(ar);
 
-			int a = 0;
-			// Polls every 100 ms, at most 25 times: a=0 reports 4% and a=24 reports 100%, then a
-			// reaches 25 and Run returns false, so a reply slower than about 2.5 seconds counts as
-			// failure.
+			int pollCount = 0;
+			// Polls every 100 ms, at most 25 times: pollCount=0 reports 4% and pollCount=24 reports
+			// 100%, then pollCount reaches 25 and Run returns false, so a reply slower than about 2.5
+			// seconds counts as failure.
 			while (finish == false)
 			{
 				System.Threading.Thread.Sleep(100);
-				OnProgressChanged(new CYVETO.Framework.WindowsUI.Threading.ProgressChangedEventArgs("Uploading...", (a * 4) + 4));
+				OnProgressChanged(new CYVETO.Framework.WindowsUI.Threading.ProgressChangedEventArgs("Uploading...", (pollCount * 4) + 4));
 
-				a = a + 1;
-				if (a == 25)
+				pollCount = pollCount + 1;
+				if (pollCount == 25)
 				{
 					return false;
 				}
