@@ -1,5 +1,5 @@
 /*
- * The web service (issue "service"): sign-in, the History page, the report upload, votes,
+ * The web service: sign-in, the History page, the report upload, votes,
  * adoption and the usage log, each through the program's pages and Startup against the stand-in
  * server started in the test, and the server-down and refused sign-in paths (the unrecognised-
  * version log is tested with the scan in ScanReportTests). The report page is opened by the Open page's quick scan of a LastReport.xml

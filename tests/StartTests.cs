@@ -1,5 +1,5 @@
 /*
- * The start and the page routing (issue "build"): the window that Startup opens, and Next/Back
+ * The start and the page routing: the window that Startup opens, and Next/Back
  * through every page as the handlers route them.
  */
 using System.IO;

@@ -1,5 +1,5 @@
 /*
- * Submit by e-mail, the finish page, the menus and error publishing (issue 6). The mail hosts are
+ * Submit by e-mail, the finish page, the menus and error publishing. The mail hosts are
  * the vendor's and are not reachable from the tests, so a send ends on the failure panel.
  */
 using System;
